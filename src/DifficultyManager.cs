@@ -481,7 +481,7 @@ public class DifficultyWave
     //Случайное смещение задержке команд волны
     private float rndWaveDelay = 0;
 
-    public DifficultyWave(int category, int index)
+    public DifficultyWave(int category, int index = 0)
     {
         waveID.Set(category, index);
     }

@@ -401,7 +401,7 @@ public class GUIController : MonoBehaviour
 			
 			MainMenuScript.playBtn.gameObject.SetActive(false);
             btnLockAudio.Play();
-			SkipForFreeWindow.WaitConfirm(null, OnSkipForFreePress);
+			SkipForFreeWindow.WaitConfirm(null, OnSkipForFreePress, false);
 		}
 		
 		SetTotalStars(gameController.totalStars.GetValue());
@@ -409,9 +409,9 @@ public class GUIController : MonoBehaviour
 		GameMenuScript.ClearDeadFade();
 	}
 
-    public void OnSkipForFreePress(SkipType type)
+    public void OnSkipForFreePress(int type)
 	{
-        switch (type)
+        switch ((SkipType)type)
         {
             // Money: input stays off while the purchase runs. The purchase callback turns it back
             // on when the purchase fails; on success, OpenLock does.
@@ -596,7 +596,7 @@ public class GUIController : MonoBehaviour
 
             if (gameController.GetChallengeController().IsComplited())
             {
-                ChallengeInfoWindow.WaitConfirm();
+                ChallengeInfoWindow.WaitConfirm(ChallengeReturn);
                 ChallengeInfoWindow.ShowFromDown();
                 ChallengeInfoWindow.RunEndAnim();
                 ChallengeInfoWindow.backBlack.SetActive(true);
@@ -850,7 +850,7 @@ public class GUIController : MonoBehaviour
 			if(MainMenuScript.isMenuOpen)
 				MainMenuScript.OpenMenuBtnPress();
 			
-		    ChallengeInfoWindow.WaitConfirm();
+		    ChallengeInfoWindow.WaitConfirm(ChallengeReturn);
 			ChallengeInfoWindow.ShowFromDown();
 		}
 	}

@@ -285,8 +285,8 @@ public class LoseMenu : MonoBehaviour {
             multiplierValueBest.gameObject.SetActive(false);
             multiplierValue.gameObject.SetActive(true);
 
-            score = gameController.score * multiplier;
-            bestScore = gameController.bestScore;
+            score = (int)(gameController.score * multiplier);
+            bestScore = (int)gameController.bestScore;
 
             scoreValue.text = "" + score;
             bestScoreValue.text = "BEST: " + bestScore;
@@ -300,7 +300,7 @@ public class LoseMenu : MonoBehaviour {
             multiplierValueBest.gameObject.SetActive(true);
             multiplierValue.gameObject.SetActive(false);
 
-            score = gameController.score * multiplier;
+            score = (int)(gameController.score * multiplier);
             bestScore = score*multiplier;
 
             newBestScoreValue.text = "" + score;

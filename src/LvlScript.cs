@@ -339,7 +339,7 @@ public class LvlScript : MonoBehaviour {
 			Invoke("CornSpawner", GetRndCornspawnDelta());
 		}
         else if (lvlState == LvlState.LVL_PLAY || lvlState == LvlState.LVL_AFTER_IN) {
-            if (gameController.gameState == GameController.GameState.GAME_INTRO) {
+            if (gameController.gameState == GameController.GameState.GAME_MENU) {
                 CreateCorn(Random.Range(2f, 16f));
                 Invoke("CornSpawner", 0.03f);
             }
@@ -404,7 +404,7 @@ public class LvlScript : MonoBehaviour {
 			}
 		}
         else if (lvlState == LvlState.LVL_PLAY || lvlState == LvlState.LVL_AFTER_IN) {
-            if (gameController.gameState == GameController.GameState.GAME_INTRO) {
+            if (gameController.gameState == GameController.GameState.GAME_MENU) {
                 CreateCoal(Random.Range(4f, 10f));
                 Invoke("CoalSpawner", Random.Range(0.5f, 5.5f));
             }
@@ -660,7 +660,7 @@ public class LvlScript : MonoBehaviour {
 
     public void SwipeLvl(Vector3 to) {
         // Swipes only work on the intro screen, not during play.
-        if(!IsLevelPlayable() && gameController.gameState == GameController.GameState.GAME_INTRO) {
+        if(!IsLevelPlayable() && gameController.gameState == GameController.GameState.GAME_MENU) {
             lvlState = LvlState.LVL_SWIPE;
             dstMoveLvlPos = to;
             moveLvlTime = 0;

@@ -33,6 +33,7 @@ public abstract class ObjPhysics : MonoBehaviour
 	public int current_local_h;
 
     public int type = 0;
+    public static class OType { public const int OBJ_COAL_KIND_BOW = 2; } // type of the giant coal (boss), bombs prefab index 2
     public Color particleColor;
 
     public abstract void ShootMe(float defaultRadius);

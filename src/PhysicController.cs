@@ -477,7 +477,7 @@ public class PhysicController : MonoBehaviour {
 			}
 		}
 		
-		if(lvlScript.gameController.gameState == GameController.GameState.Game){
+		if(lvlScript.gameController.gameState == GameController.GameState.GAME_MENU){
 			if(locals == null){
 				return;
 			}

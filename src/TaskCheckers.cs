@@ -18,6 +18,8 @@ public class TaskCheckers : MonoBehaviour
         COMPARE_NOT
     }
 
+    public enum TASKS { BONUS_BOMB_OR_SHOCK = -4 } // sub task IDs as in TaskList
+
     public struct CheckerData
     {
         public int taps;

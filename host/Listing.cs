@@ -1,0 +1,44 @@
+// The renderer's place: a text listing of what the player would see on the screen.
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    static class Listing
+    {
+        internal static IEnumerable<T> Active<T>() where T : Component =>
+            Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).Where(c => !(c is Behaviour b) || b.enabled);
+
+        // The event system object and the raycasters above a button let presses through.
+        internal static bool InputOn(Component c)
+        {
+            if (!Scene.eventSystem.activeInHierarchy) return false;
+            for (Transform t = c.transform; t != null; t = t.parent)
+                if (t.GetComponent<GraphicRaycaster>() is GraphicRaycaster r && !r.enabled) return false;
+            return true;
+        }
+
+        internal static string Screen()
+        {
+            var s = new StringBuilder("-- screen --\n");
+            foreach (var text in Active<Text>())
+                if (!string.IsNullOrEmpty(text.text)) s.Append($"text {text.gameObject.name}: {text.text.Replace("\n", " / ")}\n");
+            foreach (var button in Active<Button>())
+                s.Append($"button {button.gameObject.name}{(button.IsInteractable() ? "" : " (not interactable)")}\n");
+            foreach (var slider in Active<Slider>())
+                s.Append($"slider {slider.gameObject.name}: {slider.value:0.###}\n");
+            foreach (var toggle in Active<Toggle>())
+                s.Append($"toggle {toggle.gameObject.name}: {(toggle.isOn ? "on" : "off")}\n");
+            Camera cam = Camera.main;
+            foreach (var piece in Active<ObjPhysics>())
+            {
+                Vector3 p = cam.WorldToScreenPoint(piece.transform.position);
+                s.Append($"piece {piece.gameObject.name.Replace("(Clone)", "")} at {p.x:0} {p.y:0}\n");
+            }
+            return s.Append("--\n").ToString();
+        }
+    }
+}
