@@ -55,7 +55,9 @@ namespace Host
             lvl.backPrefab = Object("Back" + index, typeof(SpriteRenderer));
             lvl.backLosePrefab = Object("BackLose" + index, typeof(SpriteRenderer));
 
-            lvl.cornPrefabs = new[] { Piece<MyPhysic>("Corn" + index) };
+            var corn = Piece<MyPhysic>("Corn" + index);
+            DeathClip(corn);
+            lvl.cornPrefabs = new[] { corn };
             var coal = Piece<CoalMyPhysic>("Coal" + index);
             DeathClip(coal);
             lvl.coalsPrefabs = new[] { coal };
@@ -105,7 +107,7 @@ namespace Host
             coalDead.whiteScreen = Child("whiteScreen", level.transform, typeof(SpriteRenderer));
             coalDead.coolScaling = Linear(1, 1);
 
-            foreach (var prefab in new[] { level, coal, star, bomb, shock, boss, endCoal, blowPrefab, particles.particlePrefab, cornDead.rayFollowerPrefab, lvl.cornPrefabs[0] })
+            foreach (var prefab in new[] { level, coal, star, bomb, shock, boss, endCoal, blowPrefab, particles.particlePrefab, cornDead.rayFollowerPrefab, corn })
                 Blanks.Fill(prefab);
             return level;
         }

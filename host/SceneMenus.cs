@@ -124,6 +124,15 @@ namespace Host
             gui.OptionDEBUG = debug.gameObject;
             debug.gameController = game;
             debug.saveBtns = new UnityEngine.UI.Button[0];
+            // The panel's sliders reach past every value the panel sets on them.
+            foreach (var field in typeof(DebugGUI).GetFields())
+                if (field.FieldType == typeof(Slider))
+                {
+                    var slider = Child<Slider>(field.Name, debug.transform);
+                    slider.minValue = -1000f;
+                    slider.maxValue = 1000f;
+                    field.SetValue(debug, slider);
+                }
 
             gui.subStarsPrefab = Object("SubStars", typeof(Text), typeof(Animator), typeof(SubStarsScript)).GetComponent<SubStarsScript>();
             gui.subStarsPrefab.GetComponent<Animator>().clips.Add(Clip("", 1f, (1f, "DestroySelf")));

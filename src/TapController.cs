@@ -148,7 +148,6 @@ public class TapController : MonoBehaviour
 						curTicks = tiks;
 						touchesList.Remove(touch.fingerId);
 						EndTouch(ref tcd, touch.position, lvlScript);
-						continue;
 					}
 				}
 				if (tcd.isSwipeDown)
