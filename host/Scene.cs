@@ -83,8 +83,8 @@ namespace Host
             game.lvlOutCurve = Linear(0, 1);
             game.challengeGrowCurves = new AnimationCurve[16];
             for (int i = 0; i < game.challengeGrowCurves.Length; i++) game.challengeGrowCurves[i] = Linear(0, 1);
-            game.dayNotifyMess = new[] { "Come back and pop some corn!", "Your corn is waiting.", "A new challenge waits.", "Beat your best score!", "Stars are waiting for you." };
-            game.day3NotifyMess = new[] { "It has been three days: the corn misses you." };
+            game.dayNotifyMess = new[] { "Come back and pop some corn!", "Your best score is {s}. Can you beat it?", "Challenge x{m} is waiting for you!", "The corn is popping without you!", "Only {c} more stars to unlock a new skin!" };
+            game.day3NotifyMess = new[] { "Your best is {s}. Come back and reach x{m}!", "Three days without popcorn! Can you beat {s} at x{m}?" };
             game.leftTriangle = Child("leftTriangle", main.transform, typeof(SpriteRenderer)).transform;
             game.rightTriangle = Child("rightTriangle", main.transform, typeof(SpriteRenderer)).transform;
             taps.tapPrefabs = new[] { TapPrefab("TapCircle"), TapPrefab("TapSlide") };
