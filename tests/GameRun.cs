@@ -1,37 +1,86 @@
 // Starts the game as the README does, in a child process (the game keeps its state in statics,
 // one game to a process as on a phone), types the player's actions and returns what it printed.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
 
 namespace Game.Tests
 {
     public sealed class GameRun : IDisposable
     {
         public string DataDir { get; } = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Process process;
 
-        public string Play(params string[] lines)
+        Process Start()
         {
             string host = Path.Combine(AppContext.BaseDirectory, "Host.dll");
             var start = new ProcessStartInfo("dotnet", $"\"{host}\" --data \"{DataDir}\"")
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
-                RedirectStandardError = true,
                 UseShellExecute = false,
             };
             start.Environment["GAME_SEED"] = "7";
-            using var process = Process.Start(start);
-            var error = process.StandardError.ReadToEndAsync();
+            return Process.Start(start);
+        }
+
+        public string Play(params string[] lines)
+        {
+            using var process = Start();
             process.StandardInput.Write(string.Join("\n", lines) + "\n");
             process.StandardInput.Close();
             string output = process.StandardOutput.ReadToEnd();
             if (!process.WaitForExit(120_000)) { process.Kill(); throw new TimeoutException(output); }
-            return output + error.Result;
+            return output;
+        }
+
+        // An open game that answers each action: what it printed up to the end of a `screen`.
+        public string Do(params string[] lines)
+        {
+            process ??= Start();
+            foreach (var line in lines.Append("screen")) process.StandardInput.WriteLine(line);
+            var output = new StringBuilder();
+            string read;
+            while ((read = process.StandardOutput.ReadLine()) != null && read != "--")
+                output.AppendLine(read);
+            return output.ToString();
+        }
+
+        // The pieces of a kind (Corn, Coal, Star, Bomb, Shock, GiantCoal) that a screen lists.
+        public static List<(int x, int y)> Pieces(string screen, string kind) =>
+            Regex.Matches(screen, $@"piece {kind}\d* at (-?\d+) (-?\d+)")
+                .Select(m => (int.Parse(m.Groups[1].Value), int.Parse(m.Groups[2].Value))).ToList();
+
+        // Plays on, popping the highest corn far from any coal, until a piece of the kind shows on
+        // the screen; returns its place, or null when the round ends or time runs out first.
+        public (int x, int y)? PlayUntil(string kind, int tenths = 300)
+        {
+            for (int i = 0; i < tenths; i++)
+            {
+                string screen = Do("wait 0.1");
+                if (screen.Contains("text GameOver")) return null;
+                var found = Pieces(screen, kind).Where(p => p.y > 100 && p.y < 1750).ToList();
+                if (found.Count > 0) return found[0];
+                var hazards = Pieces(screen, "Coal").Concat(Pieces(screen, "GiantCoal")).ToList();
+                var corn = Pieces(screen, "Corn").Where(c => c.y > 0 && c.y < 1750 && hazards.All(h => Math.Abs(h.x - c.x) + Math.Abs(h.y - c.y) > 600))
+                    .OrderByDescending(c => c.y).FirstOrDefault();
+                if (i % 3 == 0 && corn.y > 0) Do($"touch {corn.x} {corn.y} 0.15");
+            }
+            return null;
         }
 
         public void Dispose()
         {
+            if (process != null)
+            {
+                process.StandardInput.Close();
+                process.WaitForExit(60_000);
+                process.Dispose();
+            }
             if (Directory.Exists(DataDir)) Directory.Delete(DataDir, true);
         }
     }
