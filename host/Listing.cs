@@ -35,8 +35,12 @@ namespace Host
             Camera cam = Camera.main;
             foreach (var piece in Active<ObjPhysics>())
             {
+                // The kind is the prefab's (its name less the skin's number), the number the game's.
                 Vector3 p = cam.WorldToScreenPoint(piece.transform.position);
-                s.Append($"piece {piece.gameObject.name.Replace("(Clone)", "")} at {p.x:0} {p.y:0}\n");
+                var prefab = piece.GetComponent<PrefabRef>()?.prefab;
+                string kind = prefab != null ? prefab.name.TrimEnd("0123456789".ToCharArray()) : piece.gameObject.name;
+                string number = new string(piece.gameObject.name.Where(char.IsDigit).ToArray());
+                s.Append($"piece {kind}{number} at {p.x:0} {p.y:0}\n");
             }
             return s.Append("--\n").ToString();
         }

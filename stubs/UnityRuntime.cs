@@ -220,7 +220,7 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public Material sharedMaterial;
+        public Material sharedMaterial = new Material((Material)null) { name = "Default-Material" };
         // The size of the art at scale one: the stand-in has no meshes to measure.
         public Vector3 size = Vector3.one;
         [NonSerialized] bool ownMaterial;

@@ -55,20 +55,27 @@ namespace Game.Tests
             Regex.Matches(screen, $@"piece {kind}\d* at (-?\d+) (-?\d+)")
                 .Select(m => (int.Parse(m.Groups[1].Value), int.Parse(m.Groups[2].Value))).ToList();
 
-        // Plays on, popping the highest corn far from any coal, until a piece of the kind shows on
-        // the screen; returns its place, or null when the round ends or time runs out first.
-        public (int x, int y)? PlayUntil(string kind, int tenths = 300)
+        // Plays on, popping the highest corn far from any coal, until a piece of the kind lies
+        // still on the screen; returns its place and name, or null when the round ends or time
+        // runs out first.
+        public (int x, int y, string id)? PlayUntil(string kind, int tenths = 300)
         {
+            var seen = new System.Collections.Generic.Dictionary<string, (int x, int y)>();
             for (int i = 0; i < tenths; i++)
             {
                 string screen = Do("wait 0.1");
                 if (screen.Contains("text GameOver")) return null;
-                var found = Pieces(screen, kind).Where(p => p.y > 100 && p.y < 1750).ToList();
-                if (found.Count > 0) return found[0];
+                foreach (Match m in Regex.Matches(screen, $@"piece {kind}(\d+) at (-?\d+) (-?\d+)"))
+                {
+                    var at = (x: int.Parse(m.Groups[2].Value), y: int.Parse(m.Groups[3].Value));
+                    if (at.y > 100 && at.y < 1750 && seen.TryGetValue(m.Groups[1].Value, out var was) && Math.Abs(was.x - at.x) + Math.Abs(was.y - at.y) < 40)
+                        return (at.x, at.y, kind + m.Groups[1].Value);
+                    seen[m.Groups[1].Value] = at;
+                }
                 var hazards = Pieces(screen, "Coal").Concat(Pieces(screen, "GiantCoal")).ToList();
-                var corn = Pieces(screen, "Corn").Where(c => c.y > 0 && c.y < 1750 && hazards.All(h => Math.Abs(h.x - c.x) + Math.Abs(h.y - c.y) > 600))
+                var corn = Pieces(screen, "Corn").Where(c => c.y > 0 && c.y < 1750 && hazards.All(h => Math.Pow(h.x - c.x, 2) + Math.Pow(h.y - c.y, 2) > 450 * 450))
                     .OrderByDescending(c => c.y).FirstOrDefault();
-                if (i % 3 == 0 && corn.y > 0) Do($"touch {corn.x} {corn.y} 0.15");
+                if (i % 2 == 0 && corn.y > 0) Do($"touch {corn.x} {corn.y} 0.15");
             }
             return null;
         }

@@ -1,10 +1,76 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Game.Tests
 {
     public class RoundTests
     {
+        static int Number(string screen, string text) => int.Parse(Regex.Match(screen, $@"text {text}: (\d+)").Groups[1].Value);
+
+        [Fact]
+        public void WavesSpawnCornCoalsAndStars()
+        {
+            using var run = new GameRun();
+            string screen = run.Do("press playBtn", "wait 2");
+            Assert.True(GameRun.Pieces(screen, "Corn").Count > 10);
+            Assert.NotNull(run.PlayUntil("Star"));
+            string later = run.Do("wait 0.1");
+            Assert.NotEmpty(GameRun.Pieces(later, "Coal"));
+        }
+
+        [Fact]
+        public void ATouchOnCornPopsItAndScores()
+        {
+            using var run = new GameRun();
+            string screen = run.Do("press playBtn", "wait 1.5");
+            var corn = GameRun.Pieces(screen, "Corn").OrderByDescending(c => c.y).First();
+            string after = run.Do($"touch {corn.x} {corn.y} 0.3");
+            int score = Number(after, "score");
+            Assert.True(score > 0);
+            Assert.Contains($"text caption0: +{score}", after);
+            Assert.True(GameRun.Pieces(after, "Corn").Count < GameRun.Pieces(screen, "Corn").Count);
+        }
+
+        [Fact]
+        public void AStarInTheCircleIsCollected()
+        {
+            using var run = new GameRun();
+            run.Do("press playBtn");
+            var star = run.PlayUntil("Star");
+            Assert.NotNull(star);
+            string after = run.Do($"touch {star.Value.x} {star.Value.y} 0.2", "wait 1");
+            Assert.Equal(1, Number(after, "stars"));
+        }
+
+        [Fact]
+        public void ABombBlastsAndAShockClearsWithItsBolts()
+        {
+            using var run = new GameRun();
+            run.Do("press playBtn");
+            foreach (var kind in new[] { "Bomb", "Shock" })
+            {
+                var piece = run.PlayUntil(kind, 900);
+                Assert.NotNull(piece);
+                int before = Number(run.Do(), "score");
+                string after = run.Do($"touch {piece.Value.x} {piece.Value.y} 0.1", "wait 2");
+                Assert.DoesNotContain($"piece {piece.Value.id} at", after);
+                Assert.True(Number(after, "score") > before, kind);
+            }
+        }
+
+        [Fact]
+        public void TouchingTheGiantCoalEndsTheRound()
+        {
+            using var run = new GameRun();
+            run.Do("press playBtn");
+            var boss = run.PlayUntil("GiantCoal", 1500);
+            Assert.NotNull(boss);
+            string after = run.Do($"touch {boss.Value.x} {boss.Value.y} 0.1", "wait 6");
+            Assert.Contains("PlayDie", after);
+            Assert.Contains("text GameOver: DON'T TOUCH", after);
+        }
+
         [Fact]
         public void TouchingACoalEndsTheRoundOnTheLoseMenu()
         {
@@ -15,6 +81,16 @@ namespace Game.Tests
             string after = run.Do($"touch {coal.Value.x} {coal.Value.y} 0.1", "wait 6");
             Assert.Contains("PlayDie", after);
             Assert.Contains("text GameOver: DON'T TOUCH", after);
+            Assert.Contains("button restartBtn", after);
+        }
+
+        [Fact]
+        public void CornLeftAboveTheLineOverfillsTheField()
+        {
+            using var run = new GameRun();
+            string after = run.Do("press playBtn", "wait 14");
+            Assert.Contains("PlayCornDie", after);
+            Assert.Contains("text GameOver: OVERFILLED", after);
             Assert.Contains("button restartBtn", after);
         }
     }
