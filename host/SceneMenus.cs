@@ -29,10 +29,14 @@ namespace Host
             main.unlockBtn = Button("unlockBtn", m, gui.OnUnlockWithAnim);
             main.noAdsBtn = Button("noAdsBtn", m, main.RemoveAdsPopUp);
             main.tapTypeImg = Button("tapTypeImg", m, main.ChangeTap).image;
+            main.tapTypeImg.sprite = main.regularTapImg = new Sprite { name = "regularTapImg" };
             Button("restoreBtn", m, main.RestorePurchase);
-            main.starsText = Child<Text>("starsText", m);
+            Button("quitBtn", m, gui.OnQuitPress);
+            main.stars = Child("stars", m);
+            main.starsText = Child<Text>("starsText", main.stars.transform);
             main.starsTextTransform = main.starsText.rectTransform;
-            main.starsToUnlockText = Child<Text>("starsToUnlockText", m);
+            main.starsToUnlock = Child("starsToUnlock", m);
+            main.starsToUnlockText = Child<Text>("starsToUnlockText", main.starsToUnlock.transform);
             main.starsToUnlockTextTransform = main.starsToUnlockText.rectTransform;
 
             var gameMenu = Child<GameMenu>("GameMenu", canvas);
@@ -81,16 +85,19 @@ namespace Host
             gui.PopUpRateWindow = PopUp<PopUpScript>("PopUpRateWindow", canvas, gui);
             gui.ShareScoreWindow = PopUp<PopUpScript>("ShareScoreWindow", canvas, gui);
             gui.PurchasePopUp = PopUp<PopUpScript>("PurchasePopUp", canvas, gui);
+            Wire(gui.PurchasePopUp.okBtn.GetComponent<Button>(), main.RemoveAds);
 
             var skip = PopUp<SkipForFreePopUp>("SkipForFreeWindow", canvas, gui);
             gui.SkipForFreeWindow = skip;
             skip.gameController = game;
-            skip.rateBtn = Button("rateBtn", skip.transform, () => skip.OnSkipForFreePress(0));
-            skip.facebookBtn = Button("facebookBtn", skip.transform, () => skip.OnSkipForFreePress(1));
-            skip.watchVideoBtn = Button("watchVideoBtn", skip.transform, () => skip.OnSkipForFreePress(2));
-            skip.skinFacebookBtn = Button("skinFacebookBtn", skip.transform, () => skip.OnSkipForFreePress(1));
-            skip.skinPurchaseBtn = Button("skinPurchaseBtn", skip.transform, () => skip.OnSkipForFreePress(0));
-            skip.skinRestoreBtn = Button("skinRestoreBtn", skip.transform, () => skip.OnSkipForFreePress(2));
+            skip.challengeBtnSet = Child("challengeBtnSet", skip.transform);
+            skip.skinBtnSet = Child("skinBtnSet", skip.transform);
+            skip.rateBtn = Button("rateBtn", skip.challengeBtnSet.transform, () => skip.OnSkipForFreePress(0));
+            skip.facebookBtn = Button("facebookBtn", skip.challengeBtnSet.transform, () => skip.OnSkipForFreePress(1));
+            skip.watchVideoBtn = Button("watchVideoBtn", skip.challengeBtnSet.transform, () => skip.OnSkipForFreePress(2));
+            skip.skinFacebookBtn = Button("skinFacebookBtn", skip.skinBtnSet.transform, () => skip.OnSkipForFreePress(1));
+            skip.skinPurchaseBtn = Button("skinPurchaseBtn", skip.skinBtnSet.transform, () => skip.OnSkipForFreePress(0));
+            skip.skinRestoreBtn = Button("skinRestoreBtn", skip.skinBtnSet.transform, () => skip.OnSkipForFreePress(2));
             skip.fadeInCurve = Linear(0, 1, 0.3f);
             skip.fadeOutCurve = Linear(1, 0, 0.3f);
 
