@@ -165,8 +165,13 @@ namespace Game.Tests
     // The price and unlock rules on a game controller outside the scene, with three skins and the
     // second one shown.
     [Collection("Menu rules in process")]
-    public class MenuRuleTests
+    public class MenuRuleTests : IDisposable
     {
+        public void Dispose()
+        {
+            if (Directory.Exists(Application.persistentDataPath)) Directory.Delete(Application.persistentDataPath, true);
+        }
+
         static GameController Game(int stars, int price)
         {
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
