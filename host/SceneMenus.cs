@@ -120,10 +120,7 @@ namespace Host
             gui.challengeComplPlane = Plane<ChallengeComplPlane>("challengeComplPlane", canvas, game);
             gui.challengeFailedPlane = Plane<ChallengeFailedPlane>("challengeFailedPlane", canvas, game);
 
-            var debug = Child<DebugGUI>("OptionDEBUG", canvas);
-            gui.OptionDEBUG = debug.gameObject;
-            debug.gameController = game;
-            debug.saveBtns = new UnityEngine.UI.Button[0];
+            DebugPanel(game, gui, canvas, gameMenu.transform);
 
             gui.subStarsPrefab = Object("SubStars", typeof(Text), typeof(Animator), typeof(SubStarsScript)).GetComponent<SubStarsScript>();
             gui.subStarsPrefab.GetComponent<Animator>().clips.Add(Clip("", 1f, (1f, "DestroySelf")));
