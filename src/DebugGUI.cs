@@ -224,6 +224,8 @@ public class DebugGUI : MonoBehaviour
 			// values give 24 parts.
 			PlayerPrefs.SetString("MODE" + num++, str);
         }
+        // The empty string ends the list that DeserializeGUI reads, so a removed preset stays out.
+        PlayerPrefs.SetString("MODE" + num, string.Empty);
         // PlayerPrefs.Save flushes the keys set above to device storage.
         PlayerPrefs.Save();
         savePanel.SetActive(false);
