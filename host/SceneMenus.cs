@@ -127,19 +127,7 @@ namespace Host
             gui.challengeComplPlane = Plane<ChallengeComplPlane>("challengeComplPlane", canvas, game);
             gui.challengeFailedPlane = Plane<ChallengeFailedPlane>("challengeFailedPlane", canvas, game);
 
-            var debug = Child<DebugGUI>("OptionDEBUG", canvas);
-            gui.OptionDEBUG = debug.gameObject;
-            debug.gameController = game;
-            debug.saveBtns = new UnityEngine.UI.Button[0];
-            // The panel's sliders reach past every value the panel sets on them.
-            foreach (var field in typeof(DebugGUI).GetFields())
-                if (field.FieldType == typeof(Slider))
-                {
-                    var slider = Child<Slider>(field.Name, debug.transform);
-                    slider.minValue = -1000f;
-                    slider.maxValue = 1000f;
-                    field.SetValue(debug, slider);
-                }
+            DebugPanel(game, gui, canvas, gameMenu.transform);
 
             gui.subStarsPrefab = Object("SubStars", typeof(Text), typeof(Animator), typeof(SubStarsScript)).GetComponent<SubStarsScript>();
             gui.subStarsPrefab.GetComponent<Animator>().clips.Add(Clip("", 1f, (1f, "DestroySelf")));
