@@ -20,16 +20,21 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ATouchOnCornPopsItAndScores()
+        public void TouchesOnCornPopItAndAFullTapDoublesTheNext()
         {
             using var run = new GameRun();
             string screen = run.Do("press playBtn", "wait 1.5");
-            var corn = GameRun.Pieces(screen, "Corn").OrderByDescending(c => c.y).First();
-            string after = run.Do($"touch {corn.x} {corn.y} 0.3");
-            int score = Number(after, "score");
-            Assert.True(score > 0);
-            Assert.Contains($"text caption0: +{score}", after);
-            Assert.True(GameRun.Pieces(after, "Corn").Count < GameRun.Pieces(screen, "Corn").Count);
+            string first = run.Do("touch 540 700 0.3");
+            int score = Number(first, "score");
+            Assert.Contains($"text caption0: +{score}", first);
+            Assert.Contains("FULL TAP X1", first);
+            Assert.True(GameRun.Pieces(first, "Corn").Count < GameRun.Pieces(screen, "Corn").Count);
+            // More than ComboMinRange corn in one tap raises the multiplier for the next tap.
+            string second = run.Do("touch 540 500 0.3");
+            int added = int.Parse(Regex.Match(second, @"text caption2: \+(\d+)").Groups[1].Value);
+            Assert.Equal(score + added, Number(second, "score"));
+            Assert.Equal(0, added % 2);
+            Assert.Contains("FULL TAP X2", second);
         }
 
         [Fact]
@@ -78,9 +83,13 @@ namespace Game.Tests
             run.Do("press playBtn");
             var coal = run.PlayUntil("Coal");
             Assert.NotNull(coal);
-            string after = run.Do($"touch {coal.Value.x} {coal.Value.y} 0.1", "wait 6");
-            Assert.Contains("PlayDie", after);
+            int before = Number(run.Do(), "score");
+            // The coal is checked first: the corn in the same circle is not popped.
+            string touched = run.Do($"touch {coal.Value.x} {coal.Value.y} 0.3");
+            Assert.Contains("PlayDie", touched);
+            string after = run.Do("wait 6");
             Assert.Contains("text GameOver: DON'T TOUCH", after);
+            Assert.Contains($"text scoreValue: {before}", after);
             Assert.Contains("button restartBtn", after);
         }
 
