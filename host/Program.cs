@@ -107,7 +107,9 @@ namespace Host
                 : !Listing.InputOn(button) ? "input is off" : null;
             if (refused != null) { Console.WriteLine("refused: " + refused); return; }
             Console.WriteLine("pressed " + name);
-            button.onClick.Invoke();
+            // As in the engine, an exception in a listener is printed and the game goes on.
+            try { button.onClick.Invoke(); }
+            catch (Exception e) { Console.WriteLine($"Exception in {name}.onClick: {e}"); }
             Frames(1);
         }
 

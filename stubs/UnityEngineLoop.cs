@@ -148,7 +148,6 @@ namespace UnityEngine
 
         internal static void Frame(float dt)
         {
-            Time.unscaledDeltaTime = dt;
             float scaled = dt * Time.timeScale;
             Time.deltaTime = scaled;
             Time.time += scaled;
@@ -184,7 +183,6 @@ namespace UnityEngine
                 destroyQueue.RemoveAt(0);
                 DestroyNow(o);
             }
-            Time.frameCount++;
         }
 
         internal static void ApplicationPause(bool paused) { foreach (var b in LiveScripts()) SendMessage(b, "OnApplicationPause", paused); }
