@@ -94,31 +94,7 @@ namespace Host
             skip.fadeInCurve = Linear(0, 1, 0.3f);
             skip.fadeOutCurve = Linear(1, 0, 0.3f);
 
-            var info = PopUp<ChallengeInfo>("ChallengeInfoWindow", canvas, gui);
-            gui.ChallengeInfoWindow = info;
-            info.gameController = game;
-            info.gameMenu = gameMenu;
-            info.loseMenu = lose;
-            info.fadeInCurve = Linear(0, 1, 0.3f);
-            info.fadeOutCurve = Linear(1, 0, 0.3f);
-            info.skipBtn = Button("skipBtn", info.transform, info.DebugSkip);
-            Button("rerollBtn", info.transform, info.DebugReRoll);
-            Button("hideTaskBtn", info.transform, info.HideTask);
-            info.backBlack = Button("backBlack", info.transform, info.OnOkPress).gameObject;
-            info.okBtn.gameObject.AddComponent<CanvasGroup>();
-            info.skipBtn.gameObject.AddComponent<CanvasGroup>();
-            info.rewardMultPlane = Child("rewardMultPlane", info.transform, typeof(CanvasGroup));
-            info.rewardStarPlane = Child("rewardStarPlane", info.transform, typeof(CanvasGroup));
-            info.rewardSkipPlane = Child("rewardSkipPlane", info.transform, typeof(CanvasGroup));
-            info.rewardInGamePlane = Child("rewardInGamePlane", info.transform, typeof(CanvasGroup), typeof(Image));
-            foreach (var name in new[] { "backSlider", "backRight", "backLeft", "backHead", "backGround" })
-                typeof(ChallengeInfo).GetField(name).SetValue(info, Child(name, info.transform, typeof(Image)));
-            info.star = GuiStar("star", info.transform);
-            info.starLoseCentered = GuiStar("starLoseCentered", info.transform);
-            info.slider = Child<Slider>("challengeSlider", info.transform);
-
-            gui.challengeComplPlane = Plane<ChallengeComplPlane>("challengeComplPlane", canvas, game);
-            gui.challengeFailedPlane = Plane<ChallengeFailedPlane>("challengeFailedPlane", canvas, game);
+            Challenge(game, gui, canvas, gameMenu, lose, skip);
 
             var debug = Child<DebugGUI>("OptionDEBUG", canvas);
             gui.OptionDEBUG = debug.gameObject;
@@ -149,15 +125,6 @@ namespace Host
             popUp.cancelBtn = Button("cancelBtn", popUp.transform, popUp.OnCancelPress).GetComponent<RectTransform>();
             popUp.gameObject.SetActive(false);
             return popUp;
-        }
-
-        static T Plane<T>(string name, Transform canvas, GameController game) where T : ChallengeComplPlane
-        {
-            var plane = Child<T>(name, canvas);
-            plane.gameController = game;
-            plane.moveInOut = Linear(0, 1);
-            plane.gameObject.SetActive(false);
-            return plane;
         }
 
         static GUIStar GuiStar(string name, Transform parent)

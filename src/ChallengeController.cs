@@ -136,6 +136,15 @@ public class ChallengeController
 		{
 			challenge = new Challenge(gameController);
 			challenge.mainTask = GetMainTaskByID(TaskList.mainTasks, SPlayerPrefs.GetInt("mainTaskID"));
+			// The bombs-by-shock task (12) is not among the main tasks: it comes only with the
+			// tutorial challenges.
+			foreach(Challenge tutor in TaskList.tutorList.Values)
+			{
+				if(challenge.mainTask == null && tutor.mainTask.ID == SPlayerPrefs.GetInt("mainTaskID"))
+				{
+					challenge.mainTask = tutor.mainTask;
+				}
+			}
 			// If the saved main task id no longer exists in the task list, a fresh challenge is
 			// generated for the current level.
 			if(challenge.mainTask == null)

@@ -626,7 +626,7 @@ public class ChallengeInfo : PopUpScript
 
 	public void tryAddSkipStars(bool isLastStar)
 	{
-		if (this.gameController.gameState == GameController.GameState.GAME_PLAY)
+		if (this.gameController.gameState == GameController.GameState.GAME_MENU)
 		{
             GUIStar star = Instantiate(this.star);
             star.transform.SetParent(this.starSpawner.transform);
@@ -661,9 +661,9 @@ public class ChallengeInfo : PopUpScript
 			this.starsToSkip = 0;
 			this.tryAddSkipStars(true);
 		}
-		if (this.gameController.gameState == GameController.GameState.GAME_PLAY)
+		if (this.gameController.gameState == GameController.GameState.GAME_MENU)
 		{
-            // In play mode the total display shows the stars still in flight added back, so it
+            // In the menu the total display shows the stars still in flight added back, so it
             // counts down as the stars land.
             this.guiController.SetTotalStars(this.gameController.totalStars.GetValue() + this.starsToSkip);
 		}
