@@ -140,10 +140,7 @@ namespace Game.Tests
             Assert.Equal("15", Text(after, "starsText"));
         }
     }
-}
 
-namespace Game.Tests
-{
     // The rules under the challenge jobs, on the game's own ChallengeController in this process.
     public class ChallengeRuleTests
     {
