@@ -1,6 +1,6 @@
 // The challenge part of the canvas: the challenge window (ChallengeInfo) with its buttons and the
-// planes of its OK button, the challenge buttons of the skip pop-up, and the half-way, completed and
-// failed planes that the game puts under the game menu's top caption.
+// planes of its OK button, and the half-way, completed and failed planes that the game puts under
+// the game menu's top caption.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -8,7 +8,7 @@ namespace Host
 {
     static partial class Scene
     {
-        static void Challenge(GameController game, GUIController gui, Transform canvas, GameMenu gameMenu, LoseMenu lose, SkipForFreePopUp skip)
+        static void Challenge(GameController game, GUIController gui, Transform canvas, GameMenu gameMenu, LoseMenu lose)
         {
             var info = PopUp<ChallengeInfo>("ChallengeInfoWindow", canvas, gui);
             gui.ChallengeInfoWindow = info;
@@ -53,11 +53,6 @@ namespace Host
             var payFor = gui.MainMenu.GetComponent<MainMenu>().OptionBtn.transform.FindChild("optionToggle").GetComponent<Toggle>();
             payFor.isOn = true;
             payFor.onValueChanged.AddListener(_ => info.DebugIsPayFor(payFor));
-
-            // The skip pop-up's set of challenge buttons (rate or purchase, share, video).
-            skip.challengeBtnSet = Child("challengeBtnSet", skip.transform);
-            foreach (var button in new[] { skip.rateBtn, skip.facebookBtn, skip.watchVideoBtn })
-                button.transform.SetParent(skip.challengeBtnSet.transform, false);
 
             gui.challengeComplPlane = Plane<ChallengeComplPlane>("challengeComplPlane", canvas, game);
             gui.challengeFailedPlane = Plane<ChallengeFailedPlane>("challengeFailedPlane", canvas, game);

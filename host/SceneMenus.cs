@@ -101,7 +101,7 @@ namespace Host
             skip.fadeInCurve = Linear(0, 1, 0.3f);
             skip.fadeOutCurve = Linear(1, 0, 0.3f);
 
-            Challenge(game, gui, canvas, gameMenu, lose, skip);
+            Challenge(game, gui, canvas, gameMenu, lose);
 
             DebugPanel(game, gui, canvas, gameMenu.transform);
 
