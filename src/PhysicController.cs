@@ -426,7 +426,7 @@ public class PhysicController : MonoBehaviour {
 
 
 	/// <summary>
-	/// Only runs alongside the game state; pieces expire at a random threshold of 0 to 5 seconds
+	/// Only runs in the menu state (the preview); pieces expire at a random threshold of 0 to 5 seconds
 	/// left or past a randomised height, coals at zero lifeTime. Loops go backwards because the
 	/// pool calls remove from these lists.
 	/// </summary>
@@ -481,7 +481,7 @@ public class PhysicController : MonoBehaviour {
 			if(locals == null){
 				return;
 			}
-			// Game and non-game states use different drag and velocity limits, written every tick
+			// The menu and the other states use different drag and velocity limits, written every tick
 			// before stepping.
 			MyPhysic.airForgeDef = 0.924f;
 			MyPhysic.maxVelocityChange = 6.771f;
@@ -489,7 +489,7 @@ public class PhysicController : MonoBehaviour {
 			PhysicInGameUpdate();
 			PhysicInPreviewUpdate();
 		}else{
-			// Outside the game state the simulation can pause; locals is null until StartPhysic
+			// Outside the menu state the simulation can pause; locals is null until StartPhysic
 			// has run.
 			if(isPause || locals == null){
 				return;
