@@ -1,4 +1,4 @@
-// Stand-in for the Appodeal ads SDK: every ad kind loads at once when cached, and a show runs to the end at once, so no network or device is needed.
+// Stand-in for the Appodeal ads SDK: every ad kind loads at once when cached, and a shown ad is watched to the end and answers on the next frame, so no network or device is needed.
 using UnityEngine;
 using AppodealAds.Unity.Common;
 
@@ -72,8 +72,8 @@ namespace AppodealAds.Unity.Api
 
         /// <summary>
         /// Shows the first loaded kind in the mask. A banner stays loaded and shown. Any other ad
-        /// is watched to the end at once (shown, finished for the two videos, closed), is then no
-        /// longer loaded, and is cached again if its auto-cache is on.
+        /// is no longer loaded; on the next frame it is watched to the end (shown, finished for the
+        /// two videos, closed) and cached again if its auto-cache is on.
         /// </summary>
         public static bool show(int adTypes)
         {
@@ -87,29 +87,35 @@ namespace AppodealAds.Unity.Api
                     return true;
                 }
                 loaded &= ~kind;
-                if (kind == INTERSTITIAL && interstitialListener != null)
-                {
-                    interstitialListener.onInterstitialShown();
-                    interstitialListener.onInterstitialClosed();
-                }
-                if (kind == NON_SKIPPABLE_VIDEO && nonSkippableListener != null)
-                {
-                    nonSkippableListener.onNonSkippableVideoShown();
-                    nonSkippableListener.onNonSkippableVideoFinished();
-                    nonSkippableListener.onNonSkippableVideoClosed();
-                }
-                if (kind == REWARDED_VIDEO && rewardedListener != null)
-                {
-                    rewardedListener.onRewardedVideoShown();
-                    rewardedListener.onRewardedVideoFinished(1, "reward");
-                    rewardedListener.onRewardedVideoClosed();
-                }
-                Debug.Log("Appodeal: " + Name(kind) + " closed");
-                if ((autoCacheOff & kind) == 0) cache(kind);
+                Engine.later.Add(() => Watched(kind));
                 return true;
             }
             Debug.Log("Appodeal: nothing loaded to show for " + adTypes);
             return false;
+        }
+
+        // The ad plays outside the game, so its listener hears of it on a later frame.
+        private static void Watched(int kind)
+        {
+            if (kind == INTERSTITIAL && interstitialListener != null)
+            {
+                interstitialListener.onInterstitialShown();
+                interstitialListener.onInterstitialClosed();
+            }
+            if (kind == NON_SKIPPABLE_VIDEO && nonSkippableListener != null)
+            {
+                nonSkippableListener.onNonSkippableVideoShown();
+                nonSkippableListener.onNonSkippableVideoFinished();
+                nonSkippableListener.onNonSkippableVideoClosed();
+            }
+            if (kind == REWARDED_VIDEO && rewardedListener != null)
+            {
+                rewardedListener.onRewardedVideoShown();
+                rewardedListener.onRewardedVideoFinished(1, "reward");
+                rewardedListener.onRewardedVideoClosed();
+            }
+            Debug.Log("Appodeal: " + Name(kind) + " closed");
+            if ((autoCacheOff & kind) == 0) cache(kind);
         }
 
         public static void hide(int adTypes)

@@ -18,6 +18,8 @@ namespace UnityEngine
         internal static readonly List<Invocation> invokes = new List<Invocation>();
         internal static readonly List<Animator> playing = new List<Animator>();
         static readonly List<Object> destroyQueue = new List<Object>();
+        // What an outside service answers later: run at the start of the next frame.
+        internal static readonly List<Action> later = new List<Action>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static float fixedTime;
         internal static int exceptions;
@@ -152,6 +154,12 @@ namespace UnityEngine
             float scaled = dt * Time.timeScale;
             Time.deltaTime = scaled;
             Time.time += scaled;
+            foreach (var answer in later.ToList())
+            {
+                later.Remove(answer);
+                try { answer(); }
+                catch (Exception e) { exceptions++; Console.WriteLine("Exception in a service's answer: " + e); }
+            }
             foreach (var b in LiveScripts())
                 if (!b.started && b.activeAndEnabled) { b.started = true; SendMessage(b, "Start"); }
             fixedTime += scaled;
