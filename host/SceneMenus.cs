@@ -51,8 +51,20 @@ namespace Host
             lose.facebookBtn = Button("facebookBtn", lose.transform, gui.FaceBookShare);
             gui.dataSender.twitterBtn = lose.twiterBtn;
             gui.dataSender.faceBookBtn = lose.facebookBtn;
+            // The shared screenshot's watermark: a plain white plate, a little see-through.
+            var plate = new Color[64 * 32];
+            System.Array.Fill(plate, new Color(1f, 1f, 1f, 0.9f));
+            gui.dataSender.watermark = new Texture2D(64, 32) { name = "watermark" };
+            gui.dataSender.watermark.SetPixels(plate);
             lose.leaderBoard = Button("leaderBoard", lose.transform, gui.ShowLeaderBordUI).gameObject;
             lose.starTextTrans = Child<Text>("starText", lose.transform).rectTransform;
+            // Each score text sits in the block that LoseMenu shows or hides with it.
+            lose.scoreBlock = Child("scoreBlock", lose.transform);
+            lose.scoreValue = Child<Text>("scoreValue", lose.scoreBlock.transform);
+            lose.bestscoreBlock = Child("bestscoreBlock", lose.transform);
+            lose.bestScoreValue = Child<Text>("bestScoreValue", lose.bestscoreBlock.transform);
+            lose.newBestscoreBlock = Child("newBestscoreBlock", lose.transform);
+            lose.newBestScoreValue = Child<Text>("newBestScoreValue", lose.newBestscoreBlock.transform);
             lose.xMode = GuiStar("xMode", lose.transform);
             Button("restartBtn", lose.transform, gui.OnRestart);
             Button("menuBtn", lose.transform, gui.OnMenuPressFromLose);
