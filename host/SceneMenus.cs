@@ -66,6 +66,7 @@ namespace Host
             lose.newBestscoreBlock = Child("newBestscoreBlock", lose.transform);
             lose.newBestScoreValue = Child<Text>("newBestScoreValue", lose.newBestscoreBlock.transform);
             lose.xMode = GuiStar("xMode", lose.transform);
+            lose.xMode.gameObject.AddComponent<Text>();
             Button("restartBtn", lose.transform, gui.OnRestart);
             Button("menuBtn", lose.transform, gui.OnMenuPressFromLose);
             Button("shareBtn", lose.transform, gui.ShareToSocial);
