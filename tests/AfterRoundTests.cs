@@ -72,6 +72,7 @@ namespace Game.Tests
             int[] stars = Regex.Matches(screens.ToString(), @"text starText: (\d+)").Select(m => int.Parse(m.Groups[1].Value)).Distinct().ToArray();
             Assert.True(stars.Length >= 3 && stars.SequenceEqual(stars.OrderBy(s => s)), string.Join(",", stars));
             string menu = run.Do("wait 3");
+            Assert.DoesNotContain("resurectBtn", menu);
             Assert.Contains("text newBestScoreValue", menu);
             Assert.DoesNotContain("text scoreValue", menu);
             Assert.DoesNotContain("text bestScoreValue", menu);
