@@ -43,8 +43,6 @@ namespace Host
             info.star = GuiStar("star", info.transform);
             info.starLoseCentered = GuiStar("starLoseCentered", info.transform);
             info.slider = Child<Slider>("challengeSlider", info.transform);
-            // The flying multiplier on the lose screen is a text (TryShootX writes it).
-            lose.xMode.gameObject.AddComponent<Text>();
             // Debug: the options' toggle says whether challenges are paid for; free ones show the
             // plane with the step back to the previous challenge.
             info.challengeChangePlane = Child("challengeChangePlane", info.transform);

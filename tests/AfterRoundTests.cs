@@ -45,7 +45,7 @@ namespace Game.Tests
         {
             var coal = run.PlayUntil("Coal");
             Assert.NotNull(coal);
-            return run.Do($"touch {coal.Value.x} {coal.Value.y} 0.1");
+            return run.Do() + run.Do($"touch {coal.Value.x} {coal.Value.y} 0.1");
         }
 
         // Waits until the lose menu shows and its counting is over: what was printed meanwhile.
@@ -108,12 +108,13 @@ namespace Game.Tests
         {
             using var run = new GameRun();
             run.Do("press playBtn");
-            string playing = PlayToScore(run, 100);
-            Assert.Contains("button resurectBtn", Lose(run));
+            PlayToScore(run, 100);
+            string died = Lose(run);
+            Assert.Contains("button resurectBtn", died);
             string revived = run.Do("press resurectBtn", "wait 1");
             Assert.Contains("APPODEAL: RewardedVideo shown", revived);
             Assert.Contains("RestartLvl", revived);
-            Assert.Contains("text score: " + Text(playing, "score"), revived.Substring(revived.LastIndexOf("-- screen --")));
+            Assert.Contains("text score: " + Text(died, "score"), revived.Substring(revived.LastIndexOf("-- screen --")));
             Assert.Contains("button pauseBtn", revived);
             Assert.DoesNotContain("resurectBtn", revived.Substring(revived.LastIndexOf("-- screen --")));
 

@@ -70,14 +70,14 @@ namespace Game.Tests
             Assert.Equal("TAP 30 TIMES", Text(lost, "additionalText"));
             Assert.Equal("5", Text(lost, "rewStarCount"));
             int stars = int.Parse(Text(lost, "starText"));
-            int score = int.Parse(Text(lost, "scoreValue"));
+            int score = int.Parse(Text(lost, "newBestScoreValue").Replace(",", ""));
 
             string shower = run.Do("press okBtn", "wait 2");
             Assert.Equal(stars + 5, int.Parse(Text(shower, "starText")));
 
             string next = run.Do("press okBtn", "wait 2");
             Assert.Equal("MULTIPLIER <color=#f7ebeb>X2</color>", Text(next, "multiplierValueBest"));
-            Assert.Equal(score * 2, int.Parse(Text(next, "scoreValue")));
+            Assert.Equal(score * 2, int.Parse(Text(next, "newBestScoreValue").Replace(",", "")));
             Assert.Equal("NEW CHALLENGE", Text(next, "captionText"));
             Assert.Equal("BLOW UP <color=#bbff46>1 BOMB</color>", Text(next, "additionalText"));
             Assert.Equal("X3", Text(next, "RewardMulMiniCountText"));

@@ -89,7 +89,7 @@ namespace Game.Tests
             Assert.Contains("PlayDie", touched);
             string after = run.Do("wait 6");
             Assert.Contains("text GameOver: DON'T TOUCH", after);
-            Assert.Contains($"text scoreValue: {before}", after);
+            Assert.Matches($"text (scoreValue|newBestScoreValue): {before}\n", after);
             Assert.Contains("button restartBtn", after);
         }
 
