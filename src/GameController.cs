@@ -1558,7 +1558,9 @@ public class GameController : MonoBehaviour
     {
         // The stars gathered this round are folded into totalStars before being zeroed, so they
         // are never lost. Calling this again right away adds nothing, because stars is already 0.
-        totalStars += stars;
+        // A revive puts the round's stars back (ResurectMenu.IsRestarted), so they are not folded.
+        if (!ResurectMenu.IsResurected)
+            totalStars += stars;
         score = (IntEnc)0;
         stars = (IntEnc)0;
         guiController.SetScore(score.GetValue());

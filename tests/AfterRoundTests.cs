@@ -115,13 +115,17 @@ namespace Game.Tests
             Assert.Contains("APPODEAL: RewardedVideo shown", revived);
             Assert.Contains("RestartLvl", revived);
             Assert.Contains("text score: " + Text(died, "score"), revived.Substring(revived.LastIndexOf("-- screen --")));
+            Assert.Contains("text stars: " + Text(died, "stars"), revived.Substring(revived.LastIndexOf("-- screen --")));
             Assert.Contains("button pauseBtn", revived);
             Assert.DoesNotContain("resurectBtn", revived.Substring(revived.LastIndexOf("-- screen --")));
 
             // A second death in the run offers no video; the next run from the menu does again.
-            Assert.DoesNotContain("resurectBtn", Lose(run));
+            string second = Lose(run);
+            Assert.DoesNotContain("resurectBtn", second);
             Assert.Contains("text GameOver", UntilLoseMenu(run));
-            run.Do("press menuBtn", "press playBtn");
+            // The round's stars reach the total once, though the revive put them back in the round.
+            Assert.Contains("text starsText: " + Text(second, "stars"), run.Do("press menuBtn"));
+            run.Do("press playBtn");
             Assert.Contains("button resurectBtn", Lose(run));
             Assert.DoesNotContain("Exception", revived);
         }
