@@ -17,7 +17,9 @@ namespace Host
             gui.MainMenu = main.gameObject;
             main.gameController = game;
             Transform m = main.transform;
-            main.playBtn = Button("playBtn", m, gui.OnPlayPress);
+            // Play also clears the revives, which only a press in the menu or after a death does.
+            main.playBtn = Button("playBtn", m, gui.OnClearResurecting);
+            main.playBtn.onClick.AddListener(gui.OnPlayPress);
             main.prevBtn = Button("prevBtn", m, gui.OnPrevPress);
             main.nextBtn = Button("nextBtn", m, gui.OnNextPess);
             main.soundBtn = Button("soundBtn", m, game.SwapSoundsVolume);
