@@ -327,7 +327,7 @@ namespace UnityEngine
         {
             for (Type t = type; t != null && t != typeof(Component) && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized && !f.IsInitOnly && !f.Name.Contains("k__BackingField"))
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly && !f.Name.Contains("k__BackingField"))
                         if (TryCopy(f.GetValue(from), map, out object v)) f.SetValue(to, v);
         }
 
@@ -351,7 +351,7 @@ namespace UnityEngine
             }
             Type type = value.GetType();
             if (type.IsValueType) return true;
-            if ((type.Attributes & TypeAttributes.Serializable) == 0) return false;
+            if (!type.IsDefined(typeof(SerializableAttribute), false)) return false;
             object fresh = Activator.CreateInstance(type, true);
             CopyFields(value, fresh, type, map);
             result = fresh;
