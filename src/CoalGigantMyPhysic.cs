@@ -167,7 +167,7 @@ public class CoalGigantMyPhysic : StarMyPhysic
 					coal.localIronWill = 0.5f;
 				}
 				lvlScript.RemoveStarsToPool(base.gameObject, false);
-				lvlScript.FireTextUnder(lvlScript.coalScore, new Vector3(GetTmpPosition().x, GetTmpPosition().y + 125f, GetTmpPosition().z), "+" + lvlScript.coalBossScore, lvlScript.coalParticleScoreColor, 60);
+				lvlScript.FireTextUnder(lvlScript.coalBossScore, new Vector3(GetTmpPosition().x, GetTmpPosition().y + 125f, GetTmpPosition().z), "+" + lvlScript.coalBossScore, lvlScript.coalParticleScoreColor, 60);
 				foreach (ObjPhysics star in lvlScript.physicController.stars)
 				{
 					if (star.type == 2)

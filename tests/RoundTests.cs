@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -6,7 +7,7 @@ namespace Game.Tests
 {
     public class RoundTests
     {
-        static int Number(string screen, string text) => int.Parse(Regex.Match(screen, $@"text {text}: (\d+)").Groups[1].Value);
+        static int Number(string screen, string text) => int.Parse(Regex.Match(screen, $@"text {text}: ([\d,]+)").Groups[1].Value.Replace(",", ""));
 
         [Fact]
         public void WavesSpawnCornCoalsAndStars()
@@ -74,6 +75,41 @@ namespace Game.Tests
             string after = run.Do($"touch {boss.Value.x} {boss.Value.y} 0.1", "wait 6");
             Assert.Contains("PlayDie", after);
             Assert.Contains("text GameOver: DON'T TOUCH", after);
+        }
+
+        [Fact]
+        public void BlastsTakeTheGiantCoalsLivesTillItBurstsIntoFourCoals()
+        {
+            using var run = new GameRun();
+            run.Do("press playBtn");
+            Assert.NotNull(run.PlayUntil("GiantCoal", 1500));
+            var seen = new System.Collections.Generic.Dictionary<string, (int x, int y)>();
+            int score = 0;
+            for (int i = 0; i < 1500; i++)
+            {
+                string screen = run.Do("wait 0.1");
+                Assert.DoesNotContain("text GameOver", screen);
+                if (screen.Contains("+250"))
+                {
+                    // The burst scores what its caption says, and four coals take its place.
+                    Assert.True(Number(screen, "score") - score >= 250);
+                    var boss = seen.Single(p => p.Key.StartsWith("GiantCoal")).Value;
+                    Assert.True(GameRun.Pieces(screen, "Coal").Count(c => Math.Abs(c.x - boss.x) + Math.Abs(c.y - boss.y) < 300) >= 4);
+                    return;
+                }
+                score = Number(screen, "score");
+                var pieces = Regex.Matches(screen, @"piece (\w+?)(\d+) at (-?\d+) (-?\d+)").Select(m => (kind: m.Groups[1].Value, id: m.Groups[1].Value + m.Groups[2].Value, x: int.Parse(m.Groups[3].Value), y: int.Parse(m.Groups[4].Value))).ToList();
+                var bosses = pieces.Where(p => p.kind == "GiantCoal").ToList();
+                var bomb = pieces.FirstOrDefault(p => (p.kind == "Bomb" || p.kind == "Shock") && p.y > 100 && p.y < 1750
+                    && seen.TryGetValue(p.id, out var was) && Math.Abs(was.x - p.x) + Math.Abs(was.y - p.y) < 40
+                    && bosses.Any(b => Math.Abs(b.x - p.x) + Math.Abs(b.y - p.y) < 800));
+                seen = pieces.ToDictionary(p => p.id, p => (p.x, p.y));
+                if (bomb.id != null) { run.Do($"touch {bomb.x} {bomb.y} 0.1"); continue; }
+                var hazards = pieces.Where(p => p.kind == "Coal" || p.kind == "GiantCoal").ToList();
+                var corn = pieces.Where(p => p.kind == "Corn" && p.y > 0 && p.y < 1750 && hazards.All(h => Math.Pow(h.x - p.x, 2) + Math.Pow(h.y - p.y, 2) > 450 * 450)).OrderByDescending(p => p.y).FirstOrDefault();
+                if (i % 2 == 0 && corn.id != null) run.Do($"touch {corn.x} {corn.y} 0.15");
+            }
+            Assert.Fail("the giant coal did not burst");
         }
 
         [Fact]
