@@ -14,12 +14,6 @@ namespace Game.Tests
         // which one round does not finish: the next death is the third round.
         const string TwoRoundsPlayed = """{"playerTotalRound":["int","2"],"S.taskSaved":["int","1"],"S.mainTaskID":["int","2"],"S.mainTaskLimit":["int","1000"]}""";
 
-        static void SaveProgress(GameRun run, string prefs)
-        {
-            Directory.CreateDirectory(run.DataDir);
-            File.WriteAllText(Path.Combine(run.DataDir, "playerprefs.json"), prefs);
-        }
-
         // Plays on, popping the corn where it lies thickest away from the coals, until the score
         // reaches the goal; returns the last screen.
         static string PlayToScore(GameRun run, int goal)
@@ -56,8 +50,6 @@ namespace Game.Tests
             return output.Append(run.Do("wait 1.5")).ToString();
         }
 
-        static string Text(string screen, string name) => Regex.Matches(screen, $"text {name}: (.*)").Select(m => m.Groups[1].Value.Trim()).LastOrDefault();
-
         [Fact]
         public void TheLoseMenuCountsStarsAndScoreUpThenRestartsOrGoesToTheMenu()
         {
@@ -79,12 +71,12 @@ namespace Game.Tests
             Assert.DoesNotContain("text multiplierValue:", menu);
 
             // The first challenge (30 taps) is done: its window pays stars, then its X doubles the score.
-            int score = int.Parse(Text(menu, "newBestScoreValue").Replace(",", ""));
+            int score = int.Parse(GameRun.Text(menu, "newBestScoreValue").Replace(",", ""));
             run.Do("press okBtn", "wait 2");
             string doubled = run.Do("press okBtn", "wait 3");
-            Assert.Equal((2 * score).ToString("N0"), Text(doubled, "newBestScoreValue"));
+            Assert.Equal((2 * score).ToString("N0"), GameRun.Text(doubled, "newBestScoreValue"));
             Assert.Contains("MULTIPLIER <color=#f7ebeb>X2</color>", doubled);
-            Assert.True(int.Parse(Text(doubled, "starText")) > stars.Last());
+            Assert.True(int.Parse(GameRun.Text(doubled, "starText")) > stars.Last());
 
             string restarted = run.Do("press restartBtn", "wait 2");
             Assert.Contains("RestartLvl", restarted);
@@ -114,8 +106,8 @@ namespace Game.Tests
             string revived = run.Do("press resurectBtn", "wait 1");
             Assert.Contains("APPODEAL: RewardedVideo shown", revived);
             Assert.Contains("RestartLvl", revived);
-            Assert.Contains("text score: " + Text(died, "score"), revived.Substring(revived.LastIndexOf("-- screen --")));
-            Assert.Contains("text stars: " + Text(died, "stars"), revived.Substring(revived.LastIndexOf("-- screen --")));
+            Assert.Contains("text score: " + GameRun.Text(died, "score"), revived.Substring(revived.LastIndexOf("-- screen --")));
+            Assert.Contains("text stars: " + GameRun.Text(died, "stars"), revived.Substring(revived.LastIndexOf("-- screen --")));
             Assert.Contains("button pauseBtn", revived);
             Assert.DoesNotContain("resurectBtn", revived.Substring(revived.LastIndexOf("-- screen --")));
 
@@ -124,7 +116,7 @@ namespace Game.Tests
             Assert.DoesNotContain("resurectBtn", second);
             Assert.Contains("text GameOver", UntilLoseMenu(run));
             // The round's stars reach the total once, though the revive put them back in the round.
-            Assert.Contains("text starsText: " + Text(second, "stars"), run.Do("press menuBtn"));
+            Assert.Contains("text starsText: " + GameRun.Text(second, "stars"), run.Do("press menuBtn"));
             run.Do("press playBtn");
             Assert.Contains("button resurectBtn", Lose(run));
             Assert.DoesNotContain("Exception", revived);
@@ -134,7 +126,7 @@ namespace Game.Tests
         public void ADeathShowsTheBannerAndEveryThirdRoundAnInterstitial()
         {
             using var run = new GameRun();
-            SaveProgress(run, TwoRoundsPlayed);
+            run.SaveProgress(TwoRoundsPlayed);
             run.Do("press playBtn");
             string third = Lose(run);
             Assert.Contains("Appodeal: banner shown", third);
@@ -164,7 +156,7 @@ namespace Game.Tests
             string shared = run.Do("press twiterBtn", "press facebookBtn");
             string file = Path.Combine(run.DataDir, "popcorn_screen.png");
             Assert.Contains($"Android: android.net.Uri.parse(file:///{file})", shared);
-            Assert.Contains($"Android: android.content.Intent.putExtra(android.content.Intent.EXTRA_TEXT, Got {Text(menu, "newBestScoreValue")} playing", shared);
+            Assert.Contains($"Android: android.content.Intent.putExtra(android.content.Intent.EXTRA_TEXT, Got {GameRun.Text(menu, "newBestScoreValue")} playing", shared);
             Assert.Equal(2, Regex.Matches(shared, @"currentActivity\.startActivity").Count);
 
             // The PNG: 1080 x 1920 RGBA rows, the watermark plate blended in right of the middle.
@@ -187,7 +179,7 @@ namespace Game.Tests
         public void AGoodThirdRoundAsksForARatingThatOpensTheMarket()
         {
             using var run = new GameRun();
-            SaveProgress(run, TwoRoundsPlayed);
+            run.SaveProgress(TwoRoundsPlayed);
             run.Do("press playBtn");
             PlayToScore(run, 350);
             Lose(run);
@@ -210,7 +202,7 @@ namespace Game.Tests
         public void AGoodRoundEndsWithTheFirstPromptThatIsDue(string rated, int score, string shown)
         {
             using var run = new GameRun();
-            SaveProgress(run, TwoRoundsPlayed[..^1] + rated + "}");
+            run.SaveProgress(TwoRoundsPlayed[..^1] + rated + "}");
             run.Do("press playBtn");
             PlayToScore(run, score);
             Lose(run);
@@ -218,8 +210,8 @@ namespace Game.Tests
             Assert.Contains(shown, end);
             Assert.Single(new[] { "ShowRateTheGame", "ShowShareScore", "ShowUpInterstitial" }, s => end.Contains(s));
             if (shown != "ShowShareScore") return;
-            Assert.Equal(Text(end, "newBestScoreValue").Replace(",", ""), Text(end, "captionText"));
-            Assert.EndsWith("!", Text(end, "additionalText"));
+            Assert.Equal(GameRun.Text(end, "newBestScoreValue").Replace(",", ""), GameRun.Text(end, "captionText"));
+            Assert.EndsWith("!", GameRun.Text(end, "additionalText"));
             Assert.DoesNotContain("button okBtn", run.Do("press okBtn"));
         }
     }

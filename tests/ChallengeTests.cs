@@ -1,6 +1,4 @@
-using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -10,33 +8,22 @@ namespace Game.Tests
     // skipping and rerolling, and the challenge read back at the next start.
     public class ChallengeTests
     {
-        // Saved progress as the game keeps it (PlayerPrefs in the data folder).
-        static void SaveProgress(GameRun run, string prefs)
-        {
-            Directory.CreateDirectory(run.DataDir);
-            File.WriteAllText(Path.Combine(run.DataDir, "playerprefs.json"), prefs);
-        }
-
-        // The last value a screen lists for a text.
-        static string Text(string screen, string name) =>
-            Regex.Matches(screen, $@"text {name}: (.*)").Select(m => m.Groups[1].Value.Trim()).LastOrDefault();
-
         [Fact]
         public void TheWindowShowsTheTaskItsTargetAndMultiplierAndTheGameCaptionTheMultiplier()
         {
             using var run = new GameRun();
             string start = run.Do();
-            Assert.Equal("CHALLENGE 1", Text(start, "captionText"));
-            Assert.Equal("TAP <color=#bbff46>30 TIMES</color>", Text(start, "additionalText"));
-            Assert.Equal("X2", Text(start, "RewardMulMiniCountText"));
-            Assert.Equal("20", Text(start, "skipCostText"));
+            Assert.Equal("CHALLENGE 1", GameRun.Text(start, "captionText"));
+            Assert.Equal("TAP <color=#bbff46>30 TIMES</color>", GameRun.Text(start, "additionalText"));
+            Assert.Equal("X2", GameRun.Text(start, "RewardMulMiniCountText"));
+            Assert.Equal("20", GameRun.Text(start, "skipCostText"));
 
             string play = run.Do("press playBtn", "wait 1");
-            Assert.Equal("1", Text(play, "bestScore"));
-            Assert.Null(Text(play, "additionalText"));
+            Assert.Equal("1", GameRun.Text(play, "bestScore"));
+            Assert.Null(GameRun.Text(play, "additionalText"));
 
             string pause = run.Do("press pauseBtn", "wait 1");
-            Assert.Equal("TAP <color=#bbff46>30 TIMES</color>", Text(pause, "additionalText"));
+            Assert.Equal("TAP <color=#bbff46>30 TIMES</color>", GameRun.Text(pause, "additionalText"));
             Assert.DoesNotContain("Exception", start + play + pause);
         }
 
@@ -44,17 +31,17 @@ namespace Game.Tests
         public void ProgressShowsOnAPlaneAndBreakingTheSideRuleFailsItWithItsMessage()
         {
             using var run = new GameRun();
-            SaveProgress(run, """{"S.taskSaved":["int","1"],"S.challengeID":["int","5"],"S.challengeLVL":["int","5"],"S.mainTaskID":["int","3"],"S.mainTaskLimit":["int","40"],"S.mainTaskCounter":["int","25"],"S.isGlobal":["int","1"],"S.isArea":["int","-1"],"S.isSubTask":["int","1"],"S.SubTaskID":["int","-2"]}""");
+            run.SaveProgress("""{"S.taskSaved":["int","1"],"S.challengeID":["int","5"],"S.challengeLVL":["int","5"],"S.mainTaskID":["int","3"],"S.mainTaskLimit":["int","40"],"S.mainTaskCounter":["int","25"],"S.isGlobal":["int","1"],"S.isArea":["int","-1"],"S.isSubTask":["int","1"],"S.SubTaskID":["int","-2"]}""");
             string start = run.Do();
-            Assert.Equal("POP UP <color=#bbff46>40 CORNS</color> / <color=#56b4fe>USE FULL TAPS ONLY</color>", Text(start, "additionalText"));
-            Assert.Equal("25", Text(start, "sliderText"));
+            Assert.Equal("POP UP <color=#bbff46>40 CORNS</color> / <color=#56b4fe>USE FULL TAPS ONLY</color>", GameRun.Text(start, "additionalText"));
+            Assert.Equal("25", GameRun.Text(start, "sliderText"));
 
             string play = run.Do("press playBtn", "wait 0.5");
-            Assert.Equal("CHALLENGE 6", Text(play, "challengeLvl"));
-            Assert.Equal("25", Text(play, "complited"));
+            Assert.Equal("CHALLENGE 6", GameRun.Text(play, "challengeLvl"));
+            Assert.Equal("25", GameRun.Text(play, "complited"));
 
             string tapped = run.Do("touch 540 1500 0.1", "wait 0.5");
-            Assert.Equal("TAP WAS USED", Text(tapped, "complited"));
+            Assert.Equal("TAP WAS USED", GameRun.Text(tapped, "complited"));
             Assert.DoesNotContain("Exception", start + play + tapped);
         }
 
@@ -67,20 +54,20 @@ namespace Game.Tests
             var coal = run.PlayUntil("Coal");
             Assert.NotNull(coal);
             string lost = run.Do($"touch {coal.Value.x} {coal.Value.y} 0.1", "wait 11");
-            Assert.Equal("TAP 30 TIMES", Text(lost, "additionalText"));
-            Assert.Equal("5", Text(lost, "rewStarCount"));
-            int stars = int.Parse(Text(lost, "starText"));
-            int score = int.Parse(Text(lost, "newBestScoreValue").Replace(",", ""));
+            Assert.Equal("TAP 30 TIMES", GameRun.Text(lost, "additionalText"));
+            Assert.Equal("5", GameRun.Text(lost, "rewStarCount"));
+            int stars = int.Parse(GameRun.Text(lost, "starText"));
+            int score = int.Parse(GameRun.Text(lost, "newBestScoreValue").Replace(",", ""));
 
             string shower = run.Do("press okBtn", "wait 2");
-            Assert.Equal(stars + 5, int.Parse(Text(shower, "starText")));
+            Assert.Equal(stars + 5, int.Parse(GameRun.Text(shower, "starText")));
 
             string next = run.Do("press okBtn", "wait 2");
-            Assert.Equal("MULTIPLIER <color=#f7ebeb>X2</color>", Text(next, "multiplierValueBest"));
-            Assert.Equal(score * 2, int.Parse(Text(next, "newBestScoreValue").Replace(",", "")));
-            Assert.Equal("NEW CHALLENGE", Text(next, "captionText"));
-            Assert.Equal("BLOW UP <color=#bbff46>1 BOMB</color>", Text(next, "additionalText"));
-            Assert.Equal("X3", Text(next, "RewardMulMiniCountText"));
+            Assert.Equal("MULTIPLIER <color=#f7ebeb>X2</color>", GameRun.Text(next, "multiplierValueBest"));
+            Assert.Equal(score * 2, int.Parse(GameRun.Text(next, "newBestScoreValue").Replace(",", "")));
+            Assert.Equal("NEW CHALLENGE", GameRun.Text(next, "captionText"));
+            Assert.Equal("BLOW UP <color=#bbff46>1 BOMB</color>", GameRun.Text(next, "additionalText"));
+            Assert.Equal("X3", GameRun.Text(next, "RewardMulMiniCountText"));
             Assert.DoesNotContain("Exception", lost + shower + next);
         }
 
@@ -88,18 +75,18 @@ namespace Game.Tests
         public void StarsPayForARerollAndForASkip()
         {
             using var run = new GameRun();
-            SaveProgress(run, """{"S.totalStars":["int","40"]}""");
+            run.SaveProgress("""{"S.totalStars":["int","40"]}""");
             string reroll = run.Do("wait 1", "press rerollBtn");
-            Assert.Equal("35", Text(reroll, "starsText"));
-            Assert.NotEqual("TAP <color=#bbff46>30 TIMES</color>", Text(reroll, "additionalText"));
+            Assert.Equal("35", GameRun.Text(reroll, "starsText"));
+            Assert.NotEqual("TAP <color=#bbff46>30 TIMES</color>", GameRun.Text(reroll, "additionalText"));
 
             string skip = run.Do("press skipBtn", "wait 2");
-            Assert.Equal("15", Text(skip, "starsText"));
-            Assert.Contains(">" + Text(skip, "sliderText") + " ", Text(reroll, "additionalText"));
+            Assert.Equal("15", GameRun.Text(skip, "starsText"));
+            Assert.Contains(">" + GameRun.Text(skip, "sliderText") + " ", GameRun.Text(reroll, "additionalText"));
 
             string next = run.Do("press okBtn", "wait 2");
-            Assert.Equal("CHALLENGE 2", Text(next, "captionText"));
-            Assert.Equal("BLOW UP <color=#bbff46>1 BOMB</color>", Text(next, "additionalText"));
+            Assert.Equal("CHALLENGE 2", GameRun.Text(next, "captionText"));
+            Assert.Equal("BLOW UP <color=#bbff46>1 BOMB</color>", GameRun.Text(next, "additionalText"));
             Assert.DoesNotContain("Exception", reroll + skip + next);
         }
 
@@ -111,17 +98,17 @@ namespace Game.Tests
         public void WithoutStarsTheSkipPopUpSkipsForARatingAShareOrAVideoButNotAnUnpaidPurchase(string prefs, string button, string line, bool skipped)
         {
             using var run = new GameRun();
-            SaveProgress(run, prefs);
+            run.SaveProgress(prefs);
             string popUp = run.Do("wait 1", "press skipBtn", "wait 1");
             Assert.Contains("button watchVideoBtn", popUp);
 
             string pressed = run.Do($"press {button}", "wait 2");
             Assert.Contains(line, pressed);
-            Assert.Equal(skipped ? "30" : null, Text(pressed, "sliderText"));
-            if (!skipped) Assert.Equal("PURCHASE FAILED", Text(pressed, "captionText"));
+            Assert.Equal(skipped ? "30" : null, GameRun.Text(pressed, "sliderText"));
+            if (!skipped) Assert.Equal("PURCHASE FAILED", GameRun.Text(pressed, "captionText"));
 
             string played = run.Do("press okBtn", "wait 2", "press playBtn");
-            Assert.Equal(skipped ? "2" : "1", Text(played, "bestScore"));
+            Assert.Equal(skipped ? "2" : "1", GameRun.Text(played, "bestScore"));
             Assert.DoesNotContain("Exception", popUp + pressed + played);
         }
 
@@ -129,15 +116,15 @@ namespace Game.Tests
         public void TheChallengeItsLevelAndTheStarsAreReadBackAtTheNextStart()
         {
             using var run = new GameRun();
-            SaveProgress(run, """{"S.totalStars":["int","40"]}""");
+            run.SaveProgress("""{"S.totalStars":["int","40"]}""");
             string first = run.Play("wait 1", "press skipBtn", "wait 2", "press okBtn", "wait 2", "press rerollBtn", "screen", "quit");
             string before = first.Substring(first.LastIndexOf("-- screen --"));
-            Assert.Equal("CHALLENGE 2", Text(before, "captionText"));
+            Assert.Equal("CHALLENGE 2", GameRun.Text(before, "captionText"));
 
             string after = run.Play("screen", "quit");
             foreach (string text in new[] { "captionText", "additionalText", "sliderText", "starsText" })
-                Assert.Equal(Text(before, text), Text(after, text));
-            Assert.Equal("15", Text(after, "starsText"));
+                Assert.Equal(GameRun.Text(before, text), GameRun.Text(after, text));
+            Assert.Equal("15", GameRun.Text(after, "starsText"));
         }
     }
 

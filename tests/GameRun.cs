@@ -50,6 +50,17 @@ namespace Game.Tests
             return output.ToString();
         }
 
+        // Progress saved before the start, as the game keeps it (PlayerPrefs in the data folder).
+        public void SaveProgress(string prefs)
+        {
+            Directory.CreateDirectory(DataDir);
+            File.WriteAllText(Path.Combine(DataDir, "playerprefs.json"), prefs);
+        }
+
+        // The last value a screen lists for a text.
+        public static string Text(string screen, string name) =>
+            Regex.Matches(screen, $@"text {name}: (.*)").Select(m => m.Groups[1].Value.Trim()).LastOrDefault();
+
         // The pieces of a kind (Corn, Coal, Star, Bomb, Shock, GiantCoal) that a screen lists.
         public static List<(int x, int y)> Pieces(string screen, string kind) =>
             Regex.Matches(screen, $@"piece {kind}\d* at (-?\d+) (-?\d+)")

@@ -19,8 +19,7 @@ namespace Game.Tests
         static GameRun WithStars(int stars, string more = "")
         {
             var run = new GameRun();
-            Directory.CreateDirectory(run.DataDir);
-            File.WriteAllText(Path.Combine(run.DataDir, "playerprefs.json"), "{\"S.totalStars\":[\"int\",\"" + stars + "\"]" + more + "}");
+            run.SaveProgress("{\"S.totalStars\":[\"int\",\"" + stars + "\"]" + more + "}");
             return run;
         }
 

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -6,18 +5,11 @@ namespace Game.Tests
 {
     public class NotificationTests
     {
-        // Saved progress as the game keeps it (PlayerPrefs in the data folder), for a player who has played before.
-        static void SaveProgress(GameRun run, string prefs)
-        {
-            Directory.CreateDirectory(run.DataDir);
-            File.WriteAllText(Path.Combine(run.DataDir, "playerprefs.json"), prefs);
-        }
-
         [Fact]
         public void NotificationsAreScheduledAtStartAndInTheBackgroundWhichPausesTheRound()
         {
             using var run = new GameRun();
-            SaveProgress(run, """{"S.bestScore":["int","1234"]}""");
+            run.SaveProgress("""{"S.bestScore":["int","1234"]}""");
             string output = run.Play("press playBtn", "wait 1", "background", "screen", "quit");
             string atStart = output.Substring(0, output.IndexOf("pressed playBtn"));
             string inBackground = output.Substring(output.IndexOf("PlayLvl"));
@@ -40,7 +32,7 @@ namespace Game.Tests
         public void TheStarMessageFollowsTheStarsToTheNextSkin(string prefs, string message)
         {
             using var run = new GameRun();
-            SaveProgress(run, prefs);
+            run.SaveProgress(prefs);
             string[] texts = run.Play("quit").Split('\n').Where(l => l.Contains("SetRandomNotification(")).ToArray();
             Assert.Equal(5, texts.Length);
             Assert.EndsWith("SetRandomNotification(" + message + ")", texts[4].TrimEnd());
@@ -50,7 +42,7 @@ namespace Game.Tests
         public void LeaderboardSignsInSubmitsTheBestScoreAndTheNextStartSignsInByItself()
         {
             using var run = new GameRun();
-            SaveProgress(run, """{"S.bestScore":["int","1234"]}""");
+            run.SaveProgress("""{"S.bestScore":["int","1234"]}""");
             string first = run.Play("press leaderBoard", "quit");
             string pressed = first.Substring(first.IndexOf("pressed leaderBoard"));
             Assert.DoesNotContain("signed in", first.Substring(0, first.IndexOf("pressed leaderBoard")));
