@@ -83,12 +83,18 @@ namespace Game.Tests
                         return (at.x, at.y, kind + m.Groups[1].Value);
                     seen[m.Groups[1].Value] = at;
                 }
-                var hazards = Pieces(screen, "Coal").Concat(Pieces(screen, "GiantCoal")).ToList();
-                var corn = Pieces(screen, "Corn").Where(c => c.y > 0 && c.y < 1750 && hazards.All(h => Math.Pow(h.x - c.x, 2) + Math.Pow(h.y - c.y, 2) > 450 * 450))
-                    .OrderByDescending(c => c.y).FirstOrDefault();
-                if (i % 2 == 0 && corn.y > 0) Do($"touch {corn.x} {corn.y} 0.15");
+                if (i % 2 == 0) PopCorn(screen);
             }
             return null;
+        }
+
+        // Pops the highest corn that lies far from every coal, as a careful player does.
+        public void PopCorn(string screen)
+        {
+            var hazards = Pieces(screen, "Coal").Concat(Pieces(screen, "GiantCoal")).ToList();
+            var corn = Pieces(screen, "Corn").Where(c => c.y > 0 && c.y < 1750 && hazards.All(h => Math.Pow(h.x - c.x, 2) + Math.Pow(h.y - c.y, 2) > 450 * 450))
+                .OrderByDescending(c => c.y).FirstOrDefault();
+            if (corn.y > 0) Do($"touch {corn.x} {corn.y} 0.15");
         }
 
         public void Dispose()

@@ -104,10 +104,8 @@ namespace Game.Tests
                     && seen.TryGetValue(p.id, out var was) && Math.Abs(was.x - p.x) + Math.Abs(was.y - p.y) < 40
                     && bosses.Any(b => Math.Abs(b.x - p.x) + Math.Abs(b.y - p.y) < 800));
                 seen = pieces.ToDictionary(p => p.id, p => (p.x, p.y));
-                if (bomb.id != null) { run.Do($"touch {bomb.x} {bomb.y} 0.1"); continue; }
-                var hazards = pieces.Where(p => p.kind == "Coal" || p.kind == "GiantCoal").ToList();
-                var corn = pieces.Where(p => p.kind == "Corn" && p.y > 0 && p.y < 1750 && hazards.All(h => Math.Pow(h.x - p.x, 2) + Math.Pow(h.y - p.y, 2) > 450 * 450)).OrderByDescending(p => p.y).FirstOrDefault();
-                if (i % 2 == 0 && corn.id != null) run.Do($"touch {corn.x} {corn.y} 0.15");
+                if (bomb.id != null) run.Do($"touch {bomb.x} {bomb.y} 0.1");
+                else if (i % 2 == 0) run.PopCorn(screen);
             }
             Assert.Fail("the giant coal did not burst");
         }
