@@ -27,7 +27,7 @@ namespace Host
             foreach (var text in Active<Text>())
                 if (!string.IsNullOrEmpty(text.text)) s.Append($"text {text.gameObject.name}: {text.text.Replace("\n", " / ")}\n");
             foreach (var button in Active<Button>())
-                s.Append($"button {button.gameObject.name}{(button.image != null && button.image.sprite != null ? ": " + button.image.sprite.name : "")}{(button.IsInteractable() ? "" : " (not interactable)")}\n");
+                s.Append($"button {button.gameObject.name}{(button.image != null && button.image.sprite != null ? ": " + button.image.sprite.name : "")}{(button.IsInteractable() ? "" : " (not interactable)")}{(button.colors.normalColor.a < 1 ? " (dimmed)" : "")}\n");
             foreach (var slider in Active<Slider>())
                 s.Append($"slider {slider.gameObject.name}: {slider.value:0.###}\n");
             foreach (var toggle in Active<Toggle>())

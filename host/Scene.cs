@@ -30,12 +30,12 @@ namespace Host
 
         internal static T Child<T>(string name, Transform parent) where T : Component => Child(name, parent, typeof(T)).GetComponent<T>();
 
-        internal static Button Button(string name, Transform parent, Action onClick)
+        internal static Button Button(string name, Transform parent, params Action[] onClick)
         {
             var button = Child<Button>(name, parent);
             button.image = button.gameObject.AddComponent<Image>();
             Child<Text>("Text", button.transform);
-            if (onClick != null) button.onClick.AddListener(onClick);
+            foreach (Action listener in onClick ?? []) button.onClick.AddListener(listener);
             return button;
         }
 

@@ -37,6 +37,9 @@ namespace Host
             main.stars = Child("stars", m);
             main.starsText = Child<Text>("starsText", main.stars.transform);
             main.starsTextTransform = main.starsText.rectTransform;
+            // The menu's challenge button sits with the total stars, which the pause hides (it has the
+            // caption's button); it opens the window with skip and reroll, as the menu does.
+            Button("menuChallengeBtn", main.stars.transform, () => gui.ShowChallenge(false), () => gui.SetChallengeChanger(true));
             main.starsToUnlock = Child("starsToUnlock", m);
             main.starsToUnlockText = Child<Text>("starsToUnlockText", main.starsToUnlock.transform);
             main.starsToUnlockTextTransform = main.starsToUnlockText.rectTransform;
@@ -53,8 +56,8 @@ namespace Host
             gui.LoseMenu = lose.gameObject;
             lose.gameController = game;
             lose.GetComponent<Animator>().clips.Add(Clip("isShowUp", 1f, (0.5f, "RunStarCounter"), (0.8f, "RunChallenge"), (1f, "EventSystemActive")));
-            lose.twiterBtn = Button("twiterBtn", lose.transform, gui.TwitterShare);
-            lose.facebookBtn = Button("facebookBtn", lose.transform, gui.FaceBookShare);
+            lose.twiterBtn = Button("twiterBtn", lose.transform, gui.TwitterShare, game.TwitterGA);
+            lose.facebookBtn = Button("facebookBtn", lose.transform, gui.FaceBookShare, game.FacebookGA);
             gui.dataSender.twitterBtn = lose.twiterBtn;
             gui.dataSender.faceBookBtn = lose.facebookBtn;
             // The shared screenshot's watermark: a plain white plate, a little see-through.
@@ -99,6 +102,8 @@ namespace Host
             gui.PopUpWindow = PopUp<PopUpScript>("PopUpWindow", canvas, gui);
             gui.PopUpRateWindow = PopUp<PopUpScript>("PopUpRateWindow", canvas, gui);
             gui.ShareScoreWindow = PopUp<PopUpScript>("ShareScoreWindow", canvas, gui);
+            Button("twitterShareBtn", gui.ShareScoreWindow.transform, gui.TwitterShare, game.TwitterGA, gui.HideSharePopUp);
+            Button("facebookShareBtn", gui.ShareScoreWindow.transform, gui.FaceBookShare, game.FacebookGA, gui.HideSharePopUp);
             gui.PurchasePopUp = PopUp<PopUpScript>("PurchasePopUp", canvas, gui);
             Wire(gui.PurchasePopUp.okBtn.GetComponent<Button>(), main.RemoveAds);
 

@@ -212,7 +212,16 @@ namespace Game.Tests
             if (shown != "ShowShareScore") return;
             Assert.Equal(GameRun.Text(end, "newBestScoreValue").Replace(",", ""), GameRun.Text(end, "captionText"));
             Assert.EndsWith("!", GameRun.Text(end, "additionalText"));
-            Assert.DoesNotContain("button okBtn", run.Do("press okBtn"));
+            Assert.Contains("button twitterShareBtn", end);
+            Assert.Contains("button facebookShareBtn", end);
+            // A share from the prompt sends the round's score with the screenshot and closes it.
+            string shared = run.Do("press twitterShareBtn");
+            Assert.Contains("Intent.setAction(android.content.Intent.ACTION_SEND)", shared);
+            Assert.Contains($"Intent.EXTRA_TEXT, Got {GameRun.Text(end, "captionText")} playing", shared);
+            Assert.Contains("Intent.EXTRA_STREAM", shared);
+            Assert.Contains("currentActivity.startActivity", shared);
+            Assert.True(File.Exists(Path.Combine(run.DataDir, "popcorn_screen.png")));
+            Assert.DoesNotContain("button okBtn", shared);
         }
     }
 }

@@ -18,6 +18,22 @@ namespace Game.Tests
             Assert.Equal("X2", GameRun.Text(start, "RewardMulMiniCountText"));
             Assert.Equal("20", GameRun.Text(start, "skipCostText"));
 
+            // A skin change hides the window; the menu's button shows it with skip and reroll,
+            // dimming the menu's buttons, and hides it again.
+            string hidden = run.Do("press nextBtn", "wait 1.5", "press prevBtn", "wait 1.5");
+            Assert.DoesNotContain("button skipBtn", hidden);
+            string shown = run.Do("press menuChallengeBtn", "wait 1");
+            Assert.Equal("CHALLENGE 1", GameRun.Text(shown, "captionText"));
+            Assert.Contains("button skipBtn\nbutton rerollBtn", shown);
+            Assert.Contains("button leaderBoard (dimmed)", shown);
+            string closed = run.Do("press menuChallengeBtn", "wait 1");
+            Assert.DoesNotContain("button skipBtn", closed);
+            Assert.Contains("button leaderBoard\n", closed);
+            // The menu keeps the window as the player left it after a round.
+            Assert.DoesNotContain("button skipBtn", run.Do("press playBtn", "press pauseBtn", "press MainMenuBtn", "press okBtn", "wait 1"));
+            run.Do("press menuChallengeBtn", "wait 1");
+            Assert.Contains("button skipBtn", run.Do("press playBtn", "press pauseBtn", "press MainMenuBtn", "press okBtn", "wait 1"));
+
             string play = run.Do("press playBtn", "wait 1");
             Assert.Equal("1", GameRun.Text(play, "bestScore"));
             Assert.Null(GameRun.Text(play, "additionalText"));
