@@ -229,7 +229,6 @@ public class BombMyPhysic : StarMyPhysic
 		if (moveLife >= 0f)
 		{
 			defBlowColor *= 0.9f;
-			GetBlowRenderMaterial().color = defBlowColor;
 			float progress = moveLife / maxExplodesLife;
 			tmpScale = Mathf.Lerp(tmpScale, 0f, 0.9f);
 			tmpRotation.z = Mathf.Lerp(tmpRotation.z, 10f, 0.01f);
@@ -240,6 +239,7 @@ public class BombMyPhysic : StarMyPhysic
 			explodeRadius = explodeEndRadius * (1f - progress);
 			if ((bool)blow)
 			{
+				GetBlowRenderMaterial().color = defBlowColor;
 				float blowScale = 2f * explodeRadius / defUnitBlowSize;
 				tmpBlowScale.Set(blowScale, blowScale, 1f);
 				blow.transform.localScale = tmpBlowScale;
@@ -266,9 +266,9 @@ public class BombMyPhysic : StarMyPhysic
 			FireElements();
 			defBlowColor *= 0.8f;
 			defBlowColor.a *= 0.8f;
-			GetBlowRenderMaterial().color = defBlowColor;
 			if ((bool)blow)
 			{
+				GetBlowRenderMaterial().color = defBlowColor;
 				float fadeBlowScale = 2f * explodeRadius / defUnitBlowSize;
 				tmpBlowScale.x = fadeBlowScale;
 				tmpBlowScale.y = tmpBlowScale.x;
