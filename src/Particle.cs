@@ -88,6 +88,7 @@ public class Particle : MonoBehaviour
 	public void ReShoot (ref Vector3 l, ref Vector2 startForce, ref Color color, float startScale, bool isRndShift, Material in_material)
 	{
 		Shoot (ref l, ref startForce, ref color, startScale, in_material, isRndShift);
+		isReShoot = true;
 	}
 
 	public void updateParticle ()
@@ -132,7 +133,7 @@ public class Particle : MonoBehaviour
 		if (tmpPosition.x < -ObjPhysics.fieldSize.x + 200) {
 			velocity.x = Mathf.Max (25f, Mathf.Abs (velocity.x));
 		} else if (tmpPosition.x >= ObjPhysics.fieldSize.x - 200) {
-			velocity.x = Mathf.Max (-25f, -Mathf.Abs (velocity.x));
+			velocity.x = Mathf.Min (-25f, -Mathf.Abs (velocity.x));
 		}
 		tmpTransform.position = tmpPosition;
 		if (!isReShoot) {
