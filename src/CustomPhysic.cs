@@ -49,6 +49,7 @@ public class CustomPhysic : ObjPhysics
 	
 	void Awake()
 	{
+		_transform = transform;
 	}
 	
 	public override void ShootMe(float defaultSize)
@@ -231,8 +232,8 @@ public class CustomPhysic : ObjPhysics
 			Vector2 pos = new Vector2(Mathf.Sin(a)*d, Mathf.Cos(a)*d);
 			tmpPosition = vec3Sub2(tmpPosition, pos*0.5f);
 			
-			// pos.x / d is the unit direction, ±1 for side walls.
-			pos.x = valCutLim(pos.x/d, MAX_VELOCITY_CHANGE);
+			// -pos.x / d is the unit direction back into the field, ±1 for side walls.
+			pos.x = valCutLim(-pos.x/d, MAX_VELOCITY_CHANGE);
 			pos.y = valCutLim(pos.y*0.9f*velocity.y, MAX_VELOCITY_CHANGE);
 			
 			
@@ -376,6 +377,7 @@ public class CustomPhysic : ObjPhysics
         velocity *= 0.95f;
         position.x += velocity.x;
         position.y += velocity.y;
+		tmpPosition = position;
 		
         return resultHeight;
     }
@@ -429,7 +431,7 @@ public class CustomPhysic : ObjPhysics
 				borderHit(-(tmpPosition.x + tmpWeight), M_PI_2*3);
             }
             // Counters reset before the neighbour pass; ApplyForge in the next update reads them.
-            minYColider = 0f;
+            minYColider = float.MaxValue;
 			colisions = 0;
 			if (mode == 7)
 			{

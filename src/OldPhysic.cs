@@ -47,7 +47,7 @@ public class OldPhysic : ObjPhysics
 
 	void Awake()
 	{
-
+		_transform = transform;
 	}
 
 
@@ -140,7 +140,7 @@ public class OldPhysic : ObjPhysics
 		{
 			Vector2 c = new Vector2(Mathf.Sin(a) * d, Mathf.Cos(a) * d);
 			tmpPosition = vec3Sub2(tmpPosition, c * 0.5f);
-			c.x = valCutLim(c.x / d, MAX_VELOCITY_CHANGE);
+			c.x = valCutLim(-c.x / d, MAX_VELOCITY_CHANGE);
 			c.y = valCutLim(c.y * 0.9f * velocity.y, MAX_VELOCITY_CHANGE);
 			velocity += c;
 		}
@@ -274,7 +274,7 @@ public class OldPhysic : ObjPhysics
 
 			// The minimum and the counter are reset each frame before neighbour cells are scanned;
 			// hit() relies on these fresh values.
-			minYColider = 0;
+			minYColider = float.MaxValue;
 			colisions = 0;
 			if (!isInAppearance)
 			{
