@@ -295,10 +295,10 @@ public class CoalGigantMyPhysic : StarMyPhysic
 			moveLife -= 1f;
 			// Each hit moves the start colour 10% toward the end colour; the pulse bound grows 5%
 			// and its speed 0.3%.
-			_startDestructColor.r = Mathf.Lerp(_endDestructColor.r, endDestructColor.r, 0.1f);
-			_startDestructColor.g = Mathf.Lerp(_endDestructColor.g, endDestructColor.g, 0.1f);
-			_startDestructColor.b = Mathf.Lerp(_endDestructColor.b, endDestructColor.b, 0.1f);
-			_startDestructColor.a = Mathf.Lerp(_endDestructColor.a, endDestructColor.a, 0.1f);
+			_startDestructColor.r = Mathf.Lerp(_startDestructColor.r, endDestructColor.r, 0.1f);
+			_startDestructColor.g = Mathf.Lerp(_startDestructColor.g, endDestructColor.g, 0.1f);
+			_startDestructColor.b = Mathf.Lerp(_startDestructColor.b, endDestructColor.b, 0.1f);
+			_startDestructColor.a = Mathf.Lerp(_startDestructColor.a, endDestructColor.a, 0.1f);
 			destructAreaSpeed *= 1.003f;
 			destructAreaMax *= 1.05f;
 			currDestructClipDirect = 1f + destructAreaSpeed;

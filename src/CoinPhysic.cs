@@ -34,8 +34,8 @@ public class CoinPhysic : MyPhysic
 			tmpRotate.y = angularVelocity;
 		}
 		
-		_transform.RotateAround(tmpPosition, Vector3.up, tmpRotate.x);
-		_transform.RotateAround(tmpPosition, Vector3.right, tmpRotate.y);
+		_transform.RotateAround(tmpPosition, Vector3.right, tmpRotate.x);
+		_transform.RotateAround(tmpPosition, Vector3.up, tmpRotate.y);
 		_transform.RotateAround(tmpPosition, Vector3.forward, tmpRotate.z);
 	}
 	
