@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -63,6 +66,68 @@ namespace Game.Tests
                 Assert.DoesNotContain($"piece {piece.Value.id} at", after);
                 Assert.True(Number(after, "score") > before, kind);
             }
+        }
+
+        // A bomb whose level leaves out the optional blow object, set off outside the scene with
+        // moveLife at life: positive while the blast grows, negative while it fades.
+        class BombWithoutBlow : BombMyPhysic
+        {
+            public void SetOff(float life)
+            {
+                _transform = transform;
+                lvlScript = new GameObject("Level", false).AddComponent<LvlScript>();
+                lvlScript.physicController = lvlScript.gameObject.AddComponent<PhysicController>();
+                isMoveShoot = true;
+                moveLife = life;
+            }
+        }
+
+        [Fact]
+        public void ABombWithoutItsBlowObjectGrowsAndFades()
+        {
+            foreach (float life in new[] { 0.1f, -0.05f })
+            {
+                var bomb = new GameObject("Bomb", false).AddComponent<BombWithoutBlow>();
+                bomb.SetOff(life);
+                typeof(BombMyPhysic).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(bomb, null);
+            }
+        }
+
+        [Fact]
+        public void AReshotParticleDiesAfterEightStepsNotForty()
+        {
+            var go = new GameObject("Particle", false);
+            go.AddComponent<SpriteRenderer>();
+            var particle = go.AddComponent<Particle>();
+            Vector3 at = Vector3.zero;
+            Vector2 force = Vector2.zero;
+            Color color = Color.white;
+            particle.ReShoot(ref at, ref force, ref color, 30f, false, new Material((Material)null));
+            for (int i = 0; i < 8; i++) particle.updateParticle();
+            Assert.True(particle.isDead());
+        }
+
+        [Fact]
+        public void ACustomPhysicPieceShotBelowTheFieldRisesByItsVelocity()
+        {
+            var piece = new GameObject("Piece", false).AddComponent<CustomPhysic>();
+            typeof(CustomPhysic).GetMethod("Awake", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(piece, null);
+            piece.ShootMe(60f);
+            float start = piece.transform.position.y;
+            for (int i = 0; i < 10; i++) piece.PhysicUpdate(null, new List<ObjPhysics>(), i, 0f);
+            Assert.True(piece.transform.position.y > start + 10f);
+        }
+
+        [Fact]
+        public void AnOldPhysicPiecePressedIntoTheRightWallIsPushedBackLeft()
+        {
+            var piece = new GameObject("Piece", false).AddComponent<OldPhysic>();
+            piece.ShootMe(60f);
+            piece.isInAppearance = false;
+            piece.transform.position = new Vector3(ObjPhysics.fieldSize.x - piece.GetRadius() + 10f, 0f, 0f);
+            var cells = Enumerable.Range(0, 3).Select(w => Enumerable.Range(0, 3).Select(h => new List<ObjPhysics>()).ToArray()).ToArray();
+            piece.PhysicUpdate(cells, new List<ObjPhysics>(), 0, 0f);
+            Assert.True(piece.velocity.x < 0f);
         }
 
         [Fact]
