@@ -424,8 +424,7 @@ public class CommercialController : Singleton<CommercialController>, AppodealAds
     }
 
     /// <summary>
-    /// A null callback is replaced by DefaultRewardCallBack, which throws once a result is
-    /// delivered to it.
+    /// A null callback is replaced by DefaultRewardCallBack, which only logs the result.
     /// </summary>
     public bool ShowRewardVideo(RewardReturn rewardReturn = null)
     {
@@ -613,7 +612,7 @@ public class CommercialController : Singleton<CommercialController>, AppodealAds
 
     public void DefaultRewardCallBack(bool isOk)
     {
-        throw new Exception("DefaultRewardCallBack Is Empty");
+        Debug.Log("DefaultRewardCallBack: " + isOk);
     }
 
     public delegate void RewardReturn(bool isWatched);

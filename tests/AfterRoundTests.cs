@@ -4,10 +4,28 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
+    // The ad rules on the game's own CommercialController in this process, with the ad stand-in.
+    [Collection("Menu rules in process")]
+    public class AdRuleTests
+    {
+        [Fact]
+        public void ARewardVideoShownWithoutACallbackEndsQuietlyAndLeavesTheScreenFree()
+        {
+            var ads = new GameObject("CommercialController", false).AddComponent<CommercialController>();
+            Engine.Wake(ads);
+            int exceptions = Engine.exceptions;
+            Assert.True(ads.ShowRewardVideo());
+            Engine.Frame(1 / 60f);
+            Assert.Equal(exceptions, Engine.exceptions);
+            Assert.False(ads.isAppODealOnScreen);
+        }
+    }
+
     public class AfterRoundTests
     {
         // Saved progress of a player with two rounds played and a first challenge of 1000 taps,
