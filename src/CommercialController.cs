@@ -378,14 +378,20 @@ public class CommercialController : Singleton<CommercialController>, AppodealAds
         else if (isAppOdealLoaded > 0)
         {
             isAppOdealLoaded = Mathf.Clamp(isAppOdealLoaded - 1, 0, 100);
+            _rewardReturn = rewardReturn;
             returned = AppodealAds.Unity.Api.Appodeal.show(AppodealAds.Unity.Api.Appodeal.INTERSTITIAL | AppodealAds.Unity.Api.Appodeal.NON_SKIPPABLE_VIDEO);
         }
 
-        // Set only when the show succeeded and a callback is still waiting for its result.
+        // Set only when the show succeeded and a callback is still waiting for its result. A failed
+        // show keeps no callback, so no later ad can deliver a result to it.
         isAppODealOnScreen = false;
         if (returned && _rewardReturn != null)
         {
             isAppODealOnScreen = true;
+        }
+        else if (!returned)
+        {
+            _rewardReturn = null;
         }
 
         return returned;
