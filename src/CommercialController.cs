@@ -515,6 +515,7 @@ public class CommercialController : Singleton<CommercialController>, AppodealAds
     {
         Debug.Log("EndUpAllCommercial");
         isEndUpCommercial = true;
+        CancelInvoke("RunAppodeal");
         HideBanner();
     }
 
@@ -590,8 +591,9 @@ public class CommercialController : Singleton<CommercialController>, AppodealAds
     }
 
     /// <summary>
-    /// Each request restarts the delay at delayInters and blocks AdColony for delayToShowAdColony
-    /// seconds. When isCommercialSkip is set, nothing is cached, shown or scheduled.
+    /// Each request restarts the delay at delayInters in place of a poll or show still pending, and
+    /// blocks AdColony for delayToShowAdColony seconds. When isCommercialSkip is set, nothing is
+    /// cached, shown or scheduled.
     /// </summary>
     public void ShowUpInterstitial()
     {
@@ -606,6 +608,8 @@ public class CommercialController : Singleton<CommercialController>, AppodealAds
             canShowAdColony = false;
             Invoke("AdcolonyAllowed", delayToShowAdColony);
 
+            CancelInvoke("TryToRunCommercial");
+            CancelInvoke("RunAppodeal");
             RunCommercial();
 
         }
