@@ -37,6 +37,7 @@ public class SendData : MonoBehaviour
 		// Screenshot
 		var screenTex = GetScreenshot();
 		byte[] dataToSave = screenTex.EncodeToPNG();
+		Destroy(screenTex);
 		// Save
 		string destination = ScreenShotName();
 		System.IO.File.WriteAllBytes(destination, dataToSave);
@@ -148,7 +149,7 @@ public class SendData : MonoBehaviour
 		}
 		// Placed right of centre and just above the vertical middle, clamped so its far edge stays
 		// inside the screenshot.
-		Vector2 dis = new Vector2(Mathf.Max((screenshotTexture.width / 2f) + 55, screenshotTexture.width - watermarkTexture.width), Mathf.Min((1.1f) * screenshotTexture.height / 2 + watermarkTexture.height, screenshotTexture.height - watermarkTexture.height));
+		Vector2 dis = new Vector2(Mathf.Min((screenshotTexture.width / 2f) + 55, screenshotTexture.width - watermarkTexture.width), Mathf.Min((1.1f) * screenshotTexture.height / 2 + watermarkTexture.height, screenshotTexture.height - watermarkTexture.height));
 		// The watermark is blended in only when the game is in the lost state.
 		if (gameController.gameState == GameController.GameState.GAME_DIE)
 		{
@@ -172,6 +173,7 @@ public class SendData : MonoBehaviour
 			}
 		}
 		screenshotTexture.Apply();
+		Destroy(watermarkTexture);
 		return screenshotTexture;
 	}
 	public void EndSocialdialog(bool res)
