@@ -378,14 +378,20 @@ public class CommercialController : Singleton<CommercialController>, AppodealAds
         else if (isAppOdealLoaded > 0)
         {
             isAppOdealLoaded = Mathf.Clamp(isAppOdealLoaded - 1, 0, 100);
+            _rewardReturn = rewardReturn;
             returned = AppodealAds.Unity.Api.Appodeal.show(AppodealAds.Unity.Api.Appodeal.INTERSTITIAL | AppodealAds.Unity.Api.Appodeal.NON_SKIPPABLE_VIDEO);
         }
 
-        // Set only when the show succeeded and a callback is still waiting for its result.
+        // Set only when the show succeeded and a callback is still waiting for its result. A failed
+        // show keeps no callback, so no later ad can deliver a result to it.
         isAppODealOnScreen = false;
         if (returned && _rewardReturn != null)
         {
             isAppODealOnScreen = true;
+        }
+        else if (!returned)
+        {
+            _rewardReturn = null;
         }
 
         return returned;
@@ -424,8 +430,7 @@ public class CommercialController : Singleton<CommercialController>, AppodealAds
     }
 
     /// <summary>
-    /// A null callback is replaced by DefaultRewardCallBack, which throws once a result is
-    /// delivered to it.
+    /// A null callback is replaced by DefaultRewardCallBack, which only logs the result.
     /// </summary>
     public bool ShowRewardVideo(RewardReturn rewardReturn = null)
     {
@@ -510,6 +515,7 @@ public class CommercialController : Singleton<CommercialController>, AppodealAds
     {
         Debug.Log("EndUpAllCommercial");
         isEndUpCommercial = true;
+        CancelInvoke("RunAppodeal");
         HideBanner();
     }
 
@@ -585,8 +591,9 @@ public class CommercialController : Singleton<CommercialController>, AppodealAds
     }
 
     /// <summary>
-    /// Each request restarts the delay at delayInters and blocks AdColony for delayToShowAdColony
-    /// seconds. When isCommercialSkip is set, nothing is cached, shown or scheduled.
+    /// Each request restarts the delay at delayInters in place of a poll or show still pending, and
+    /// blocks AdColony for delayToShowAdColony seconds. When isCommercialSkip is set, nothing is
+    /// cached, shown or scheduled.
     /// </summary>
     public void ShowUpInterstitial()
     {
@@ -601,6 +608,8 @@ public class CommercialController : Singleton<CommercialController>, AppodealAds
             canShowAdColony = false;
             Invoke("AdcolonyAllowed", delayToShowAdColony);
 
+            CancelInvoke("TryToRunCommercial");
+            CancelInvoke("RunAppodeal");
             RunCommercial();
 
         }
@@ -613,7 +622,7 @@ public class CommercialController : Singleton<CommercialController>, AppodealAds
 
     public void DefaultRewardCallBack(bool isOk)
     {
-        throw new Exception("DefaultRewardCallBack Is Empty");
+        Debug.Log("DefaultRewardCallBack: " + isOk);
     }
 
     public delegate void RewardReturn(bool isWatched);
