@@ -59,7 +59,7 @@ public abstract class ObjPhysics : MonoBehaviour
     public virtual void AdditionalColide(ref Vector2 relativePos, ObjPhysics colider) { }
 
     /// <summary>
-    /// _transform is set only here, so calling ShootMe or SetPosition before Awake runs
+    /// _transform is set only in Awake (here, or in a subclass's own), so calling ShootMe or SetPosition before Awake runs
     /// dereferences null.
     /// </summary>
     void Awake()
