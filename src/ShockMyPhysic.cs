@@ -298,8 +298,8 @@ public class ShockMyPhysic : BombMyPhysic
 	}
 
 	/// <summary>
-	/// Rotations between 15 and 345 degrees are steered back toward upright at a rate of 10% of the
-	/// angle.
+	/// Rotations between 15 and 345 degrees are steered back toward upright the shorter way round,
+	/// at a rate of 10% of the angle.
 	/// </summary>
 	public override void UpdateTransform()
 	{
@@ -307,7 +307,7 @@ public class ShockMyPhysic : BombMyPhysic
 		float rot = _transform.eulerAngles.z;
 		if (rot > 15 && rot < 345)
 		{
-			if (rot < 270)
+			if (rot < 180)
 			{
 				angularVelocity = -rot * 0.1f;
 			}
