@@ -168,11 +168,11 @@ public class Lighting : MonoBehaviour
 		if (objToShock.Count > 0) {
 			Vector3 prev = shockPos;
 			// Starts at index 1, so the leftmost object never becomes a segment end. Only objects
-			// right of shockPos and more than xThreshold past the previous kept one are chained;
-			// the gap also becomes the segment's displacement size.
+			// right of shockPos and more than xThreshold past the previous kept one are chained,
+			// no more than lightPoint holds; the gap also becomes the segment's displacement size.
 			for (int i = 1; i < objToShock.Count; i++) {
 				Vector3 curr = objToShock [i].GetTmpPosition ();
-				if (curr.x > shockPos.x) {
+				if (curr.x > shockPos.x && segmentList.Count < lightPoint.Length) {
 					float v = curr.x - prev.x;
 					if (v > xThreshold) {
 						segmentList.Add (new Segment (prev, curr, v));
@@ -182,6 +182,8 @@ public class Lighting : MonoBehaviour
 			}
 		}
 		GenerateSegments ();
+		// With nothing chained there is no bolt to reveal: none of lightPoint is filled.
+		isShoot = segmentList.Count > 0;
 		int count = 0;
 		foreach (Segment s in segmentList) {
 			lightPoint [count].Set (s.start.x, s.start.y);
