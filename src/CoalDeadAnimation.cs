@@ -132,7 +132,7 @@ public class CoalDeadAnimation : MonoBehaviour {
 			pos.x=Mathf.Lerp(pos.x, endDeadPos.x, SpeedGoToCenter);
 			pos.y=Mathf.Lerp(pos.y, endDeadPos.y, SpeedGoToCenter);		
 			if(!isSoundPlaying){
-				// Plays once; the crack sound follows after 1.1 s for corn parts or 0.75 s for
+				// Plays once a run; the crack sound follows after 1.1 s for corn parts or 0.75 s for
 				// coal parts.
 				coalDeadLoopSFX.Play();
 	            Invoke("DeactiveLoopSound",deadParts == cornDeadParts ? 1.1f : 0.75f);
@@ -317,6 +317,11 @@ public class CoalDeadAnimation : MonoBehaviour {
 			}
             tappedCoal=_tappedCoal;
 			isCoalsDeadParticles=false;
+			isRayStartExplode=false;
+			isSoundPlaying=false;
+			currDestructClip=1f;
+			coolDuration=0f;
+			deltaFactor=1.5f;
 
 			coalDeadAnimator = tappedCoal.GetComponent<Animator>();
 			coalDeadAnimator.enabled = true;
