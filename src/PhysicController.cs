@@ -83,6 +83,7 @@ public class PhysicController : MonoBehaviour {
 		localsHeight = 2f * ObjPhysics.fieldSize.y / localsHSize;
 
 		ObjPhysics.ticks = 0;
+		isCornDeadEnd = false;
 	}
 	
 	public ObjPhysics AddCornToPhysic(GameObject corn, float defaultSize, float lifeTime = -1){
@@ -247,8 +248,8 @@ public class PhysicController : MonoBehaviour {
 		StarMyPhysic.gravityForStarsOnOneColision = 1;
 		StarMyPhysic.gravityForStarsOnManyColision = 1;
 		
-		// Set last; from now on CheckOutOfLine does nothing and PhysicInGameUpdate runs the
-		// falling branch.
+		// Set last; from now on, until StartPhysic clears it, CheckOutOfLine does nothing and
+		// PhysicInGameUpdate runs the falling branch.
 		isCornDeadEnd = true;
 	}
 	
