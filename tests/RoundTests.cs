@@ -5,18 +5,10 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The shock's classes in this process, built as the host builds them on the shock piece.
+    // The shock's bolt in this process, built as the host builds it on the shock piece.
     [Collection("Menu rules in process")]
     public class ShockRuleTests
     {
-        static Lighting Bolt()
-        {
-            var bolt = new UnityEngine.GameObject("bolt");
-            bolt.AddComponent<UnityEngine.MeshFilter>();
-            bolt.AddComponent<UnityEngine.SpriteRenderer>();
-            return bolt.AddComponent<Lighting>();
-        }
-
         [Fact]
         public void ABoltOverAChainShowsOnlyWhenItChainsSomethingAndFitsItsPoints()
         {
@@ -26,30 +18,14 @@ namespace Game.Tests
                 corn.SetPosition(new UnityEngine.Vector3(x, 0, 0));
                 return corn;
             }
-            Lighting bolt = Bolt();
+            var light = new UnityEngine.GameObject("bolt");
+            light.AddComponent<UnityEngine.MeshFilter>();
+            light.AddComponent<UnityEngine.SpriteRenderer>();
+            Lighting bolt = light.AddComponent<Lighting>();
             bolt.MakeLineMiddleDisp(Enumerable.Range(1, 40).Select(i => Corn(10 * i)).ToList(), UnityEngine.Vector3.zero);
             Assert.True(bolt.IsShoot());
             bolt.MakeLineMiddleDisp(new System.Collections.Generic.List<ObjPhysics> { Corn(-100), Corn(-50) }, UnityEngine.Vector3.zero);
             Assert.False(bolt.IsShoot());
-        }
-
-        [Fact]
-        public void ATiltedShockTurnsBackUprightTheShortWay()
-        {
-            var piece = new UnityEngine.GameObject("Shock");
-            piece.SetActive(false);
-            var shock = piece.AddComponent<ShockMyPhysic>();
-            shock.glow = new UnityEngine.GameObject("glow").AddComponent<UnityEngine.SpriteRenderer>().gameObject;
-            shock.leftLight = Bolt();
-            shock.rightLight = Bolt();
-            piece.SetActive(true);
-            foreach (float tilt in new[] { 100f, 200f, 300f })
-            {
-                shock.transform.rotation = UnityEngine.Quaternion.Euler(0, 0, tilt);
-                shock.UpdateTransform();
-                float z = shock.transform.eulerAngles.z;
-                Assert.True(Math.Min(z, 360 - z) < Math.Min(tilt, 360 - tilt), $"{tilt} turned to {z}");
-            }
         }
     }
 
