@@ -8,6 +8,30 @@ using Xunit;
 
 namespace Game.Tests
 {
+    // The shock's bolt in this process, built as the host builds it on the shock piece.
+    [Collection("Menu rules in process")]
+    public class ShockRuleTests
+    {
+        [Fact]
+        public void ABoltOverAChainShowsOnlyWhenItChainsSomethingAndFitsItsPoints()
+        {
+            static ObjPhysics Corn(float x)
+            {
+                var corn = new UnityEngine.GameObject("Corn").AddComponent<MyPhysic>();
+                corn.SetPosition(new UnityEngine.Vector3(x, 0, 0));
+                return corn;
+            }
+            var light = new UnityEngine.GameObject("bolt");
+            light.AddComponent<UnityEngine.MeshFilter>();
+            light.AddComponent<UnityEngine.SpriteRenderer>();
+            Lighting bolt = light.AddComponent<Lighting>();
+            bolt.MakeLineMiddleDisp(Enumerable.Range(1, 40).Select(i => Corn(10 * i)).ToList(), UnityEngine.Vector3.zero);
+            Assert.True(bolt.IsShoot());
+            bolt.MakeLineMiddleDisp(new System.Collections.Generic.List<ObjPhysics> { Corn(-100), Corn(-50) }, UnityEngine.Vector3.zero);
+            Assert.False(bolt.IsShoot());
+        }
+    }
+
     public class RoundTests
     {
         static int Number(string screen, string text) => int.Parse(Regex.Match(screen, $@"text {text}: ([\d,]+)").Groups[1].Value.Replace(",", ""));
