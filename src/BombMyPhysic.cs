@@ -357,11 +357,11 @@ public class BombMyPhysic : StarMyPhysic
 		}
 		_transform.position = tmpPosition;
 		float z = _transform.eulerAngles.z;
-		// Any tilt beyond 50 degrees either way is turned back toward upright at one tenth of the
-		// angle per frame.
+		// Any tilt beyond 50 degrees either way is turned back toward upright the shorter way round,
+		// at one tenth of the angle per frame.
 		if (z > 50f && z < 310f)
 		{
-			if (z < 270f)
+			if (z < 180f)
 			{
 				angularVelocity = (0f - z) * 0.1f;
 			}
