@@ -362,15 +362,14 @@ public class DebugGUI : MonoBehaviour
                     MyPhysic.ColisionsUpdateEvery = (int)(float.Parse(strs[16]));
                     PhysicController.newLvlLocalsWSize = (int)(float.Parse(strs[17]));
                     PhysicController.newLvlLocalsHSize = (int)(float.Parse(strs[18]));
-					// Older strings without a label or iron-will values stop after index 18. When
-					// more parts exist, index 19 is the label and 20 to 22 are the iron-will
-					// values.
-					if (strs.Length > 19)
+					// Older strings without a label or iron-will values stop after index 18, with
+					// at most the empty part after the last ';'. When index 22 exists, index 19 is
+					// the label and 20 to 22 are the iron-will values.
+					if (strs.Length > 22)
 					{
-						// Bomb and shock values are truncated to whole numbers and clamped to 0 to
-						// 2. The coal value keeps its fraction.
-						BombMyPhysic.bombIronWill = Mathf.Clamp ((int)float.Parse(strs [20]), 0, 2);
-						ShockMyPhysic.shockIronWill = Mathf.Clamp ((int)float.Parse(strs [21]), 0, 2);
+						// Bomb and shock values are clamped to 0 to 2, the range of their sliders.
+						BombMyPhysic.bombIronWill = Mathf.Clamp (float.Parse(strs [20]), 0, 2);
+						ShockMyPhysic.shockIronWill = Mathf.Clamp (float.Parse(strs [21]), 0, 2);
 						CoalMyPhysic.coalIronWill = float.Parse(strs [22]);
 					}
 					Save();
@@ -378,10 +377,10 @@ public class DebugGUI : MonoBehaviour
 					{
 						savePanel.SetActive(true);
 						var t_value = currentSaveBtn.GetComponentInChildren<Text>();
-						if (t_value)
+						if (t_value && strs.Length > 22)
 						{
 							// The slot gets back its saved label instead of the "State n" label
-							// Save() just assigned.
+							// Save() just assigned; an older string keeps "State n".
 							t_value.text = strs[19];
 							if (t_value.text == "galvovan1") isDefGalvovan1 = true;
 							if (t_value.text == "Dorvitec1") isDefDorvitec1 = true;

@@ -67,6 +67,20 @@ namespace Game.Tests
             Assert.Contains("text Text: State 2", output);
             Assert.DoesNotContain("State 3", output);
             Assert.Contains("slider Slider_maxRadius: 150", output);
+            // The bomb's iron will keeps its fraction through the save.
+            Assert.Contains("slider Slider_MinCorn: 0.4", output.Split("-- screen --")[2]);
+        }
+
+        [Fact]
+        public void AnOlderPresetWithoutLabelAndIronWillLoadsAndTheBuiltInOnesFollow()
+        {
+            using var run = new GameRun();
+            run.SaveProgress("{\"MODE0\":[\"string\",\"-0.5;150;1.5;8.5;0.9;0.5;1;-3;0.5;-0.3;11;0.25;7;0;0.5;0;1;4;11;\"]}");
+            string output = run.Play("press debugBtn", "press loadBtn", "screen", "press stateBtn0", "screen", "quit");
+            string[] screens = output.Split("-- screen --");
+            Assert.Contains("text Text: State 0", screens[1]);
+            Assert.Contains("text Text: Dorvitec1", screens[1]);
+            Assert.Contains("slider Slider_maxRadius: 150", screens[2]);
         }
 
         [Fact]
