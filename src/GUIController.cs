@@ -92,6 +92,7 @@ public class GUIController : MonoBehaviour
 		GameMenuScript = GameMenu.GetComponent<GameMenu>();
 		LoseMenuScript = LoseMenu.GetComponent<LoseMenu>();
 		CaptionsMenuScript = Captions.GetComponent<CaptionsMenu>();
+		if(OptionDEBUG)
 		DebugGUIScript = OptionDEBUG.GetComponent<DebugGUI>();
 
         GameMenuScript.pauseBtn.gameObject.SetActive(false);

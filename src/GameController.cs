@@ -752,7 +752,7 @@ public class GameController : MonoBehaviour
         {
             // At small scale factors with the debug option shown, clicks outside 1.2 field widths
             // end the frame early, so no taps or challenge checks run for it.
-            if (GameMenu.scaleFactor <= 0.76f && guiController.OptionDEBUG.activeInHierarchy == true)
+            if (GameMenu.scaleFactor <= 0.76f && guiController.OptionDEBUG && guiController.OptionDEBUG.activeInHierarchy == true)
             {
                 Vector3 v2d = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
