@@ -136,7 +136,7 @@ public class GUIStar : MonoBehaviour {
             if (time <= 1.0f)
             {
                 float shiftCurrentFForX = shiftDst * starMoveShiftX.Evaluate(time);
-                float shiftCurrentFForY = shiftDst * starMoveShiftX.Evaluate(time);
+                float shiftCurrentFForY = shiftDst * starMoveShiftY.Evaluate(time);
                 movePos.x = Mathf.Lerp(from.x, to.x, time);
                 movePos.y = Mathf.Lerp(from.y, to.y, time);
                 movePos.z = Mathf.Lerp(from.z, to.z, time);
@@ -149,16 +149,16 @@ public class GUIStar : MonoBehaviour {
             }
             else
             {
-                // Cleared before the callback so a callback that reactivates or reshoots this star
-                // is not undone.
+                // Cleared and hidden before the callback so a callback that reactivates or reshoots
+                // this star is not undone.
                 isShoot = false;
-
-                starLifeEnd(isLastStar);
 
                 if (destroyAtEnd)
                     Destroy(gameObject);
                 else
                     gameObject.SetActive(false);
+
+                starLifeEnd(isLastStar);
             }
         }
 	}

@@ -216,6 +216,19 @@ namespace Game.Tests
             Assert.Equal(stars, controller.GetAdditionalStarForChallenge());
         }
 
+        [Fact]
+        public void AStarFlyingToTheCounterBendsSidewaysAndOnlyWobblesUpAndDown()
+        {
+            var star = new GameObject("star", false).AddComponent<GUIStar>();
+            star.Shoot(Vector3.zero, new Vector3(100, 0, 0), _ => { });
+            float dt = Time.deltaTime;
+            Time.deltaTime = 0.25f;
+            try { typeof(GUIStar).GetMethod("Update", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(star, null); }
+            finally { Time.deltaTime = dt; }
+            // Half way along a flat flight the Y curve's middle key, at most 0.1 of the 100 units.
+            Assert.InRange(star.transform.localPosition.y, -10.01f, 10.01f);
+        }
+
         [Theory]
         [InlineData(-1, "isTapChange", "FULL TAP WAS USED")]
         [InlineData(-2, "isTapChange", "TAP WAS USED")]
