@@ -205,7 +205,7 @@ public class TapCircle : TapInterface
 			float def = tapSize / 2 + star.GetTapRadius() - dist;
 			if (def > 0)
 			{
-				res = star.MoveShootStar(lvlScript, false);
+				res |= star.MoveShootStar(lvlScript, false);
 			}
 		}
 		return res;

@@ -162,9 +162,8 @@ public class TapController : MonoBehaviour
 					if (touch.phase == TouchPhase.Began)
 					{
 						tcd = new TouchData();
-						// A new finger takes the pooled tap at the index equal to the number of
-						// active touches.
-						tcd.currentTap = usedTaps[touchesList.Count];
+						// A new finger takes the first pooled tap that no active touch holds.
+						tcd.currentTap = Array.Find(usedTaps, tap => !new List<TouchData>(touchesList.Values).Exists(held => held.currentTap == tap));
 						StartTouch(ref tcd, touch.position, lvlScript);
 						touchesList.Add(touch.fingerId, tcd);
 					}

@@ -38,6 +38,58 @@ namespace Game.Tests
             Assert.Contains("FULL TAP X2", second);
         }
 
+        // A pooled tap that stands where its finger is, and a star that tells whether it was a bomb.
+        class Tap : TapInterface { public override void SetScale(UnityEngine.Vector3 pos) => transform.position = pos; }
+        class Blast : StarMyPhysic { public bool bomb; public override bool MoveShootStar(LvlScript lvlScript, bool param1 = false) => bomb; }
+
+        [Fact]
+        public void ANewFingerTakesATapThatNoHeldFingerUses()
+        {
+            var controller = new UnityEngine.GameObject("taps", false).AddComponent<TapController>();
+            controller.myCamera = new UnityEngine.GameObject("camera", false).AddComponent<UnityEngine.Camera>();
+            var prefab = new UnityEngine.GameObject("tap", false);
+            prefab.AddComponent<UnityEngine.SpriteRenderer>();
+            controller.tapPrefabs = new[] { prefab.AddComponent<Tap>().gameObject };
+            UnityEngine.Engine.Wake(controller);
+            var level = new UnityEngine.GameObject("level", false).AddComponent<LvlScript>();
+            static UnityEngine.Touch Finger(int id, UnityEngine.TouchPhase phase) => new UnityEngine.Touch { fingerId = id, position = new UnityEngine.Vector2(100 * id, 0), phase = phase };
+            try
+            {
+                // Two fingers down, the first lifts, a third comes down while the second is held.
+                foreach (var touches in new[] {
+                    new[] { Finger(1, UnityEngine.TouchPhase.Began), Finger(2, UnityEngine.TouchPhase.Began) },
+                    new[] { Finger(1, UnityEngine.TouchPhase.Ended), Finger(2, UnityEngine.TouchPhase.Stationary) },
+                    new[] { Finger(2, UnityEngine.TouchPhase.Stationary), Finger(3, UnityEngine.TouchPhase.Began) } })
+                {
+                    UnityEngine.Input.currentTouches = touches;
+                    controller.TapCalculation(level);
+                }
+            }
+            finally { UnityEngine.Input.currentTouches = new UnityEngine.Touch[0]; }
+            var taps = (TapInterface[])typeof(TapController).GetField("usedTaps", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(controller);
+            Assert.Equal(new[] { 200f, 300f }, taps.Where(t => t.gameObject.activeSelf).Select(t => t.transform.position.x).OrderBy(x => x));
+        }
+
+        [Fact]
+        public void ABombAmongTheStarsOfATapLeavesTheComboAsItIs()
+        {
+            var level = new UnityEngine.GameObject("level", false).AddComponent<LvlScript>();
+            level.physicController = level.gameObject.AddComponent<PhysicController>();
+            var bomb = new UnityEngine.GameObject("bomb", false).AddComponent<Blast>();
+            bomb.bomb = true;
+            // Visited from the end: the bomb first, then a plain star.
+            level.physicController.stars.Add(new UnityEngine.GameObject("star", false).AddComponent<Blast>());
+            level.physicController.stars.Add(bomb);
+            var circle = new UnityEngine.GameObject("circle", false);
+            circle.AddComponent<UnityEngine.SpriteRenderer>();
+            var tap = circle.AddComponent<TapCircle>();
+            UnityEngine.Engine.Wake(tap);
+            tap.xMode = 3;
+            tap.tapSize = 100;
+            tap.OnEnd(level);
+            Assert.Equal(3, tap.xMode);
+        }
+
         [Fact]
         public void AStarInTheCircleIsCollected()
         {
