@@ -301,7 +301,7 @@ public class LoseMenu : MonoBehaviour {
             multiplierValue.gameObject.SetActive(false);
 
             score = (int)(gameController.score * multiplier);
-            bestScore = score*multiplier;
+            bestScore = score;
 
             newBestScoreValue.text = "" + score;
         }
@@ -314,10 +314,10 @@ public class LoseMenu : MonoBehaviour {
         multiplierValue.text = "MULTIPLIER <color=#f7ebeb>X" + multiplier+"</color>";
         multiplierValueBest.text = "MULTIPLIER <color=#f7ebeb>X" + multiplier+"</color>";
         // Limits the count-up to about maxStartCountingDuration. For example, 100 stars at 0.07
-        // seconds would take 7 seconds, so the step becomes ceil(7) = 7 stars per tick.
+        // seconds would take 7 seconds, so the step becomes ceil(7 / 3) = 3 stars per tick.
         if (_lastSendedStars * minStartCountingStep > maxStartCountingDuration)
         {
-            scoreDelta = (int)Mathf.Ceil(_lastSendedStars * minStartCountingStep);
+            scoreDelta = (int)Mathf.Ceil(_lastSendedStars * minStartCountingStep / maxStartCountingDuration);
         }
         else
         {

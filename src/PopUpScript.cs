@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Generic confirm dialog. The callback is given true for OK and false for Cancel, and the dialog
-/// then hides and forgets the callback.
+/// Generic confirm dialog. The dialog hides and forgets the callback, then the callback is given
+/// true for OK and false for Cancel.
 /// </summary>
 public class PopUpScript : MonoBehaviour {
     public delegate void WaitReturn(bool v);
@@ -65,21 +65,25 @@ public class PopUpScript : MonoBehaviour {
 
     public virtual void OnOkPress()
     {
-        // The callback runs before ClearState. A callback that reopens this dialog with a new
-        // callback will have that callback cleared, and the dialog hidden, right afterwards.
-        if (_waitReturn != null)
-            _waitReturn(true);
-
+        // The callback runs after ClearState, so a callback that reopens this dialog with a new
+        // callback keeps it open with that callback.
+        WaitReturn waitReturn = _waitReturn;
         ClearState();
+
+        if (waitReturn != null)
+            waitReturn(true);
+
         guiController.ClickSource0.Play();
     }
 
     public virtual void OnCancelPress()
     {
-        if (_waitReturn != null)
-            _waitReturn(false);
-
+        WaitReturn waitReturn = _waitReturn;
         ClearState();
+
+        if (waitReturn != null)
+            waitReturn(false);
+
         guiController.ClickSource0.Play();
     }
 }
