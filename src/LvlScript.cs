@@ -402,6 +402,7 @@ public class LvlScript : MonoBehaviour {
 				Invoke("CoalSpawner", 0.05f);
 				return;
 			}
+			Invoke("CoalSpawner", GetRndCoalspawnDelta());
 		}
         else if (lvlState == LvlState.LVL_PLAY || lvlState == LvlState.LVL_AFTER_IN) {
             if (gameController.gameState == GameController.GameState.GAME_MENU) {

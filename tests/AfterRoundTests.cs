@@ -14,8 +14,8 @@ namespace Game.Tests
         // which one round does not finish: the next death is the third round.
         const string TwoRoundsPlayed = """{"playerTotalRound":["int","2"],"S.taskSaved":["int","1"],"S.mainTaskID":["int","2"],"S.mainTaskLimit":["int","1000"]}""";
 
-        // Plays on, popping the corn where it lies thickest away from the coals, until the score
-        // reaches the goal; returns the last screen.
+        // Plays on, taking the stars first, then popping the corn where it lies thickest, away from
+        // the coals, until the score reaches the goal; returns the last screen.
         static string PlayToScore(GameRun run, int goal)
         {
             for (int i = 0; i < 1500; i++)
@@ -26,9 +26,10 @@ namespace Game.Tests
                 if (score.Success && int.Parse(score.Groups[1].Value.Replace(",", "")) >= goal) return screen;
                 var hazards = GameRun.Pieces(screen, "Coal").Concat(GameRun.Pieces(screen, "GiantCoal")).ToList();
                 var corns = GameRun.Pieces(screen, "Corn");
-                var target = corns.Concat(GameRun.Pieces(screen, "Star"))
+                var stars = GameRun.Pieces(screen, "Star");
+                var target = corns.Concat(stars)
                     .Where(c => c.y > 0 && c.y < 1750 && hazards.All(h => Math.Sqrt(Math.Pow(h.x - c.x, 2) + Math.Pow(h.y - c.y, 2)) > 450))
-                    .OrderByDescending(c => corns.Count(o => Math.Sqrt(Math.Pow(o.x - c.x, 2) + Math.Pow(o.y - c.y, 2)) < 200)).ToList();
+                    .OrderByDescending(c => stars.Contains(c) ? int.MaxValue : corns.Count(o => Math.Sqrt(Math.Pow(o.x - c.x, 2) + Math.Pow(o.y - c.y, 2)) < 200)).ToList();
                 if (i % 2 == 0 && target.Count > 0) run.Do($"touch {target[0].x} {target[0].y} 0.15");
             }
             throw new TimeoutException("the score did not reach " + goal);

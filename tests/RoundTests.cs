@@ -9,6 +9,15 @@ namespace Game.Tests
     {
         static int Number(string screen, string text) => int.Parse(Regex.Match(screen, $@"text {text}: ([\d,]+)").Groups[1].Value.Replace(",", ""));
 
+        // Plays on until a still piece of the kind lies clear of the coals, as a careful player
+        // waits to touch it; null when the round ends or time runs out first.
+        static (int x, int y, string id)? PlayUntilClear(GameRun run, string kind, int tenths = 300)
+        {
+            for (var piece = run.PlayUntil(kind, tenths); piece != null; piece = run.PlayUntil(kind, tenths))
+                if (GameRun.Pieces(run.Do(), "Coal").All(c => Math.Pow(c.x - piece.Value.x, 2) + Math.Pow(c.y - piece.Value.y, 2) > 450 * 450)) return piece;
+            return null;
+        }
+
         [Fact]
         public void WavesSpawnCornCoalsAndStars()
         {
@@ -18,6 +27,24 @@ namespace Game.Tests
             Assert.NotNull(run.PlayUntil("Star"));
             string later = run.Do("wait 0.1");
             Assert.NotEmpty(GameRun.Pieces(later, "Coal"));
+        }
+
+        [Fact]
+        public void CoalsKeepComingThroughTheRound()
+        {
+            // The waves bring about 13 coals in these 20 s; the coal spawner adds one every 2.2 to
+            // 4.4 s while fewer than three lie on the field.
+            using var run = new GameRun();
+            run.Do("press playBtn");
+            var coals = new System.Collections.Generic.HashSet<string>();
+            for (int i = 0; i < 200; i++)
+            {
+                string screen = run.Do("wait 0.1");
+                Assert.DoesNotContain("text GameOver", screen);
+                foreach (Match m in Regex.Matches(screen, @"piece (Coal\d+) at")) coals.Add(m.Groups[1].Value);
+                if (i % 2 == 0) run.PopCorn(screen);
+            }
+            Assert.True(coals.Count >= 18, coals.Count + " coals");
         }
 
         [Fact]
@@ -43,10 +70,11 @@ namespace Game.Tests
         {
             using var run = new GameRun();
             run.Do("press playBtn");
-            var star = run.PlayUntil("Star");
+            var star = PlayUntilClear(run, "Star");
             Assert.NotNull(star);
+            int before = Number(run.Do(), "stars");
             string after = run.Do($"touch {star.Value.x} {star.Value.y} 0.2", "wait 1");
-            Assert.Equal(1, Number(after, "stars"));
+            Assert.Equal(before + 1, Number(after, "stars"));
         }
 
         [Fact]
@@ -56,7 +84,7 @@ namespace Game.Tests
             run.Do("press playBtn");
             foreach (var kind in new[] { "Bomb", "Shock" })
             {
-                var piece = run.PlayUntil(kind, 900);
+                var piece = PlayUntilClear(run, kind, 900);
                 Assert.NotNull(piece);
                 int before = Number(run.Do(), "score");
                 string after = run.Do($"touch {piece.Value.x} {piece.Value.y} 0.1", "wait 2");
@@ -102,7 +130,8 @@ namespace Game.Tests
                 var bosses = pieces.Where(p => p.kind == "GiantCoal").ToList();
                 var bomb = pieces.FirstOrDefault(p => (p.kind == "Bomb" || p.kind == "Shock") && p.y > 100 && p.y < 1750
                     && seen.TryGetValue(p.id, out var was) && Math.Abs(was.x - p.x) + Math.Abs(was.y - p.y) < 40
-                    && bosses.Any(b => Math.Abs(b.x - p.x) + Math.Abs(b.y - p.y) < 800));
+                    && bosses.Any(b => Math.Abs(b.x - p.x) + Math.Abs(b.y - p.y) < 800)
+                    && pieces.All(c => c.kind != "Coal" || Math.Pow(c.x - p.x, 2) + Math.Pow(c.y - p.y, 2) > 450 * 450));
                 seen = pieces.ToDictionary(p => p.id, p => (p.x, p.y));
                 if (bomb.id != null) run.Do($"touch {bomb.x} {bomb.y} 0.1");
                 else if (i % 2 == 0) run.PopCorn(screen);
