@@ -1076,7 +1076,7 @@ public class GameController : MonoBehaviour
                 if (oPhys.type == ObjPhysics.OType.OBJ_COAL_KIND_BOW)
                 {
                     lvlHPenalty += 6;
-                    analitic_attributes.Add("LOSE", "BOSS");
+                    analitic_attributes["LOSE"] = "BOSS";
                     isBossDie = true;
                 }
             }

@@ -204,6 +204,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACoalDeathWithTwoGiantCoalsOnTheFieldStillCountsTheRound()
+        {
+            // The same controller ends a round: its statistics count it once per death.
+            var game = Game(0, 200);
+            game.score = (IntEnc)0;
+            var level = game.lvl_prefabs[1].GetComponent<LvlScript>();
+            level.physicController = level.gameObject.AddComponent<PhysicController>();
+            level.difficultyManager = level.gameObject.AddComponent<DifficultyManager>();
+            for (int i = 0; i < 2; i++) level.physicController.stars.Add(new GameObject("GiantCoal", false).AddComponent<CoalGigantMyPhysic>());
+            level.physicController.stars.ForEach(boss => boss.type = ObjPhysics.OType.OBJ_COAL_KIND_BOW);
+            var challenges = (ChallengeController)RuntimeHelpers.GetUninitializedObject(typeof(ChallengeController));
+            challenges._lvl = (IntEnc)0;
+            var taps = game.gameObject.AddComponent<TapController>();
+            typeof(TapController).GetField("usedTaps", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(taps, new TapInterface[0]);
+            foreach (var (name, value) in new (string, object)[] { ("challengeController", challenges), ("tapController", taps) })
+                typeof(GameController).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game, value);
+            typeof(GameController).GetMethod("SendGAStatistic", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(game, new object[] { true });
+            Assert.Equal(1, game.playerTotalRound);
+        }
+
+        [Fact]
         public void UnlockLvlSpendsThePriceOnceAndOnlyWithEnoughStars()
         {
             var game = Game(199, 200);
