@@ -126,6 +126,22 @@ public class ChallengeController
 	/// </summary>
 	public void LoadChallenge()
 	{
+		// The skipped tutorial levels are read first: the next challenge below is generated and
+		// saved with them.
+		int sceleton = SPlayerPrefs.GetInt("skts");
+		// Guards against a negative stored count so the loop never runs backwards.
+		if(sceleton < 0)
+		{
+			sceleton = 0;
+		}
+		for(int i = 0;i < sceleton;i++)
+		{
+			int key = SPlayerPrefs.GetInt("skt" + i);
+			if(!skipedTutorTask.ContainsKey(key))
+			{
+				skipedTutorTask.Add(key, key);
+			}
+		}
 		PrepareToNextChallenge();
 		isRunFailed = false;
 		if(SPlayerPrefs.GetInt("isComplited") == 1)
@@ -171,20 +187,6 @@ public class ChallengeController
 				{
 					challenge.subTask = GetMainTaskByID(TaskList.subTasks, SPlayerPrefs.GetInt("SubTaskID"));
 				}
-			}
-		}
-		int sceleton = SPlayerPrefs.GetInt("skts");
-		// Guards against a negative stored count so the loop never runs backwards.
-		if(sceleton < 0)
-		{
-			sceleton = 0;
-		}
-		for(int i = 0;i < sceleton;i++)
-		{
-			int key = SPlayerPrefs.GetInt("skt" + i);
-			if(!skipedTutorTask.ContainsKey(key))
-			{
-				skipedTutorTask.Add(key, key);
 			}
 		}
 		// A restored global task keeps its counter as the half-way baseline only once it has

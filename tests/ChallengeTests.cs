@@ -280,5 +280,16 @@ namespace Game.Tests
                 Assert.Equal((saved.mainTask.ID, saved.subTask?.ID, saved.mainTask.curr_limmit, saved.lvl, saved.isPerArena),
                     (loaded.challenge.mainTask.ID, loaded.challenge.subTask?.ID, loaded.challenge.mainTask.curr_limmit, loaded.challenge.lvl, loaded.challenge.isPerArena));
         }
+
+        [Fact]
+        public void ASeenTutorialStaysSeenWhenACompletedSaveLoadsAsTheNextChallenge()
+        {
+            // Level 0 begins with its tutorial, which is kept as seen.
+            var controller = Controller(0);
+            controller.challenge.isComplited = true;
+            controller.SaveChallenge();
+            var loaded = Controller(0, keepSave: true);
+            Assert.NotSame(TaskList.tutorList[0], loaded.ReMakeLvlChallenge(0));
+        }
     }
 }
