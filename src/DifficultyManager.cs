@@ -248,7 +248,7 @@ public class DifficultyManager : MonoBehaviour
             currFillLvl = lvlScript.physicController.GetMaxHeight();
             if (lvlScript.gameController)
             {
-                currScoreCount = lvlScript.gameController.score.GetValue() - lastScoreCount;
+                currScoreCount = lvlScript.gameController.score.GetValue();
             }
         }
     }

@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Reflection;
+using UnityEngine;
 using Xunit;
 using static DifficultyWave;
 
@@ -21,6 +23,30 @@ namespace Game.Tests
             var empty = new DifficultyWave(1, 1);
             empty.InitWave(5f);
             Assert.Equal(SpawnType.SPAWN_END, Assert.Single(empty.waveCommands).spawnType);
+        }
+
+        [Fact]
+        public void EachDifficultyStepWaitsForScoreCountPointsMoreThanTheLast()
+        {
+            var game = new GameObject("GameController", false).AddComponent<GameController>();
+            typeof(GameController).GetProperty("gameState").SetValue(game, GameController.GameState.GAME_PLAY);
+            var level = new GameObject("Level", false).AddComponent<LvlScript>();
+            level.gameController = game;
+            level.physicController = level.gameObject.AddComponent<PhysicController>();
+            typeof(LvlScript).GetProperty("lvlState").SetValue(level, LvlScript.LvlState.LVL_PLAY);
+            var manager = level.gameObject.AddComponent<DifficultyManager>();
+            typeof(DifficultyManager).GetField("lvlScript", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, level);
+            manager.wave = new DifficultyWave(1);
+            manager.wave.waveCommands.Add(new WaveCommand(SpawnType.SPAWN_TIME, 1000f));
+            manager.wave.InitWave(5f);
+            manager.wave.StartWave(manager);
+            (DifficultyManager.time, DifficultyManager.blowCorns, DifficultyManager.cornsCount, DifficultyManager.scoreCount, DifficultyManager.maxDifficulty) = (0, 0, 250, 100, 99);
+            foreach (int score in new[] { 100, 100, 200, 200 })
+            {
+                game.score = (IntEnc)score;
+                typeof(DifficultyManager).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, null);
+            }
+            Assert.Equal(2, manager.difficulty);
         }
 
         [Fact]
