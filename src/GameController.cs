@@ -548,10 +548,8 @@ public class GameController : MonoBehaviour
             case 2:
                 if (challengeController._lvl.GetValue() - lastRewardVideoChallenge >= videoRewardPeriod)
                 {
-                    // This stores videoRewardPeriod, not the current challenge level, under
-                    // "lastRewardVideoChallenge". The in-memory lastRewardVideoChallenge is not
-                    // changed here.
-                    SPlayerPrefs.SetInt("lastRewardVideoChallenge", videoRewardPeriod);
+                    lastRewardVideoChallenge = challengeController._lvl.GetValue();
+                    SPlayerPrefs.SetInt("lastRewardVideoChallenge", lastRewardVideoChallenge);
                     return true;
                 }
                 break;
