@@ -353,9 +353,8 @@ public class ChallengeController
 		{
 			return 0;
 		}
-		// counter / counter is 1 whenever counter is positive, so this check is never true as
-		// written and the +5 never applies.
-		if(((challenge.mainTask.counter > 0) ? (challenge.mainTask.counter / challenge.mainTask.counter) : 0) >= 2)
+		// Twice the target or more adds 5 before rounding.
+		if(((challenge.mainTask.curr_limmit > 0) ? (challenge.mainTask.counter / challenge.mainTask.curr_limmit) : 0) >= 2)
 		{
 			ret += 5;
 		}

@@ -71,12 +71,13 @@ namespace Game.Tests
             Assert.NotNull(coal);
             string lost = run.Do($"touch {coal.Value.x} {coal.Value.y} 0.1", "wait 11");
             Assert.Equal("TAP 30 TIMES", GameRun.Text(lost, "additionalText"));
-            Assert.Equal("5", GameRun.Text(lost, "rewStarCount"));
+            // Over twice the 30 taps: the overshoot's stars plus 5, rounded up to 10.
+            Assert.Equal("10", GameRun.Text(lost, "rewStarCount"));
             int stars = int.Parse(GameRun.Text(lost, "starText"));
             int score = int.Parse(GameRun.Text(lost, "newBestScoreValue").Replace(",", ""));
 
             string shower = run.Do("press okBtn", "wait 2");
-            Assert.Equal(stars + 5, int.Parse(GameRun.Text(shower, "starText")));
+            Assert.Equal(stars + 10, int.Parse(GameRun.Text(shower, "starText")));
 
             string next = run.Do("press okBtn", "wait 2");
             Assert.Equal("MULTIPLIER <color=#f7ebeb>X2</color>", GameRun.Text(next, "multiplierValueBest"));
@@ -205,8 +206,8 @@ namespace Game.Tests
         [InlineData(3, 100, 100, 0)]
         [InlineData(3, 100, 110, 0)]
         [InlineData(3, 100, 150, 5)]
-        [InlineData(3, 100, 300, 15)]
-        [InlineData(0, 30, 60, 5)]
+        [InlineData(3, 100, 300, 20)]
+        [InlineData(0, 30, 60, 10)]
         public void BonusStarsGrowWithTheOvershootAndRoundUpToFive(int lvl, int limit, int counter, int stars)
         {
             var controller = Controller(0);
