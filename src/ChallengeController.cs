@@ -838,9 +838,8 @@ public class ChallengeController
 	}
 
 	/// <summary>
-	/// Walks forward from a random index, wrapping around. Only the second loop is final, so a task
-	/// avoided by the first loop can still be chosen if it equals prevPrevTask after the second
-	/// walk. Both loops never end if no task qualifies.
+	/// Walks forward from a random index, wrapping around, past the last two tasks, their paired
+	/// tasks and tasks above the level. Both loops never end if no task qualifies.
 	/// </summary>
 	TaskList.MainTask GenMainTask(TaskList.MainTask prevTask, TaskList.MainTask prevPrevTask)
 	{
@@ -854,7 +853,7 @@ public class ChallengeController
 			}
 			task = TaskList.mainTasks[idx];
 		}
-		while(task == prevTask || task.sameTask == prevTask || _lvl < task.minLvl)
+		while(task == prevTask || task.sameTask == prevTask || task == prevPrevTask || task.sameTask == prevPrevTask || _lvl < task.minLvl)
 		{
 			if(++idx >= TaskList.mainTasks.Count)
 			{
