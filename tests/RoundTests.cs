@@ -9,12 +9,17 @@ namespace Game.Tests
     {
         static int Number(string screen, string text) => int.Parse(Regex.Match(screen, $@"text {text}: ([\d,]+)").Groups[1].Value.Replace(",", ""));
 
-        // Plays on until a still piece of the kind lies clear of the coals, as a careful player
-        // waits to touch it; null when the round ends or time runs out first.
-        static (int x, int y, string id)? PlayUntilClear(GameRun run, string kind, int tenths = 300)
+        // Plays on until a still piece of the kind lies clear of the coals, with at least that many
+        // corn around it, as a careful player waits to touch it; null when the round ends or time
+        // runs out first.
+        static (int x, int y, string id)? PlayUntilClear(GameRun run, string kind, int tenths = 300, int corns = 0)
         {
+            static bool Near((int x, int y) a, (int x, int y, string) b, int d) => Math.Pow(a.x - b.x, 2) + Math.Pow(a.y - b.y, 2) < d * d;
             for (var piece = run.PlayUntil(kind, tenths); piece != null; piece = run.PlayUntil(kind, tenths))
-                if (GameRun.Pieces(run.Do(), "Coal").All(c => Math.Pow(c.x - piece.Value.x, 2) + Math.Pow(c.y - piece.Value.y, 2) > 450 * 450)) return piece;
+            {
+                string screen = run.Do();
+                if (!GameRun.Pieces(screen, "Coal").Any(c => Near(c, piece.Value, 300)) && GameRun.Pieces(screen, "Corn").Count(c => Near(c, piece.Value, 300)) >= corns) return piece;
+            }
             return null;
         }
 
@@ -84,7 +89,7 @@ namespace Game.Tests
             run.Do("press playBtn");
             foreach (var kind in new[] { "Bomb", "Shock" })
             {
-                var piece = PlayUntilClear(run, kind, 900);
+                var piece = PlayUntilClear(run, kind, 900, 10);
                 Assert.NotNull(piece);
                 int before = Number(run.Do(), "score");
                 string after = run.Do($"touch {piece.Value.x} {piece.Value.y} 0.1", "wait 2");
@@ -131,10 +136,10 @@ namespace Game.Tests
                 var bomb = pieces.FirstOrDefault(p => (p.kind == "Bomb" || p.kind == "Shock") && p.y > 100 && p.y < 1750
                     && seen.TryGetValue(p.id, out var was) && Math.Abs(was.x - p.x) + Math.Abs(was.y - p.y) < 40
                     && bosses.Any(b => Math.Abs(b.x - p.x) + Math.Abs(b.y - p.y) < 800)
-                    && pieces.All(c => c.kind != "Coal" || Math.Pow(c.x - p.x, 2) + Math.Pow(c.y - p.y, 2) > 450 * 450));
+                    && pieces.All(c => c.kind != "Coal" || Math.Pow(c.x - p.x, 2) + Math.Pow(c.y - p.y, 2) > 300 * 300));
                 seen = pieces.ToDictionary(p => p.id, p => (p.x, p.y));
                 if (bomb.id != null) run.Do($"touch {bomb.x} {bomb.y} 0.1");
-                else if (i % 2 == 0) run.PopCorn(screen);
+                else run.PopCorn(screen);
             }
             Assert.Fail("the giant coal did not burst");
         }
