@@ -126,6 +126,22 @@ public class ChallengeController
 	/// </summary>
 	public void LoadChallenge()
 	{
+		// The skipped tutorial levels are read first: the next challenge below is generated and
+		// saved with them.
+		int sceleton = SPlayerPrefs.GetInt("skts");
+		// Guards against a negative stored count so the loop never runs backwards.
+		if(sceleton < 0)
+		{
+			sceleton = 0;
+		}
+		for(int i = 0;i < sceleton;i++)
+		{
+			int key = SPlayerPrefs.GetInt("skt" + i);
+			if(!skipedTutorTask.ContainsKey(key))
+			{
+				skipedTutorTask.Add(key, key);
+			}
+		}
 		PrepareToNextChallenge();
 		isRunFailed = false;
 		if(SPlayerPrefs.GetInt("isComplited") == 1)
@@ -171,20 +187,6 @@ public class ChallengeController
 				{
 					challenge.subTask = GetMainTaskByID(TaskList.subTasks, SPlayerPrefs.GetInt("SubTaskID"));
 				}
-			}
-		}
-		int sceleton = SPlayerPrefs.GetInt("skts");
-		// Guards against a negative stored count so the loop never runs backwards.
-		if(sceleton < 0)
-		{
-			sceleton = 0;
-		}
-		for(int i = 0;i < sceleton;i++)
-		{
-			int key = SPlayerPrefs.GetInt("skt" + i);
-			if(!skipedTutorTask.ContainsKey(key))
-			{
-				skipedTutorTask.Add(key, key);
 			}
 		}
 		// A restored global task keeps its counter as the half-way baseline only once it has
@@ -351,9 +353,8 @@ public class ChallengeController
 		{
 			return 0;
 		}
-		// counter / counter is 1 whenever counter is positive, so this check is never true as
-		// written and the +5 never applies.
-		if(((challenge.mainTask.counter > 0) ? (challenge.mainTask.counter / challenge.mainTask.counter) : 0) >= 2)
+		// Twice the target or more adds 5 before rounding.
+		if(((challenge.mainTask.curr_limmit > 0) ? (challenge.mainTask.counter / challenge.mainTask.curr_limmit) : 0) >= 2)
 		{
 			ret += 5;
 		}
@@ -837,9 +838,8 @@ public class ChallengeController
 	}
 
 	/// <summary>
-	/// Walks forward from a random index, wrapping around. Only the second loop is final, so a task
-	/// avoided by the first loop can still be chosen if it equals prevPrevTask after the second
-	/// walk. Both loops never end if no task qualifies.
+	/// Walks forward from a random index, wrapping around, past the last two tasks, their paired
+	/// tasks and tasks above the level. Both loops never end if no task qualifies.
 	/// </summary>
 	TaskList.MainTask GenMainTask(TaskList.MainTask prevTask, TaskList.MainTask prevPrevTask)
 	{
@@ -853,7 +853,7 @@ public class ChallengeController
 			}
 			task = TaskList.mainTasks[idx];
 		}
-		while(task == prevTask || task.sameTask == prevTask || _lvl < task.minLvl)
+		while(task == prevTask || task.sameTask == prevTask || task == prevPrevTask || task.sameTask == prevPrevTask || _lvl < task.minLvl)
 		{
 			if(++idx >= TaskList.mainTasks.Count)
 			{
