@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Linq;
 using System;
 
 /// <summary>
@@ -163,7 +164,7 @@ public class TapController : MonoBehaviour
 					{
 						tcd = new TouchData();
 						// A new finger takes the first pooled tap that no active touch holds.
-						tcd.currentTap = Array.Find(usedTaps, tap => !new List<TouchData>(touchesList.Values).Exists(held => held.currentTap == tap));
+						tcd.currentTap = Array.Find(usedTaps, tap => !touchesList.Values.Any(held => held.currentTap == tap));
 						StartTouch(ref tcd, touch.position, lvlScript);
 						touchesList.Add(touch.fingerId, tcd);
 					}
