@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using P31;
+using Prime31;
 
 /// <summary>
 /// Game-over screen: it counts stars up, applies the challenge multiplier to the score and compares

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 
-using P31;
+using Prime31;
 
 /// <summary>
 /// Main menu: options toggle, tap-mode switch, ad-removal purchase and layout of the star captions.
