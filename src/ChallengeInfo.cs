@@ -189,9 +189,9 @@ public class ChallengeInfo : PopUpScript
             // each pass removes the first tag through its closing '>'.
             while (text.LastIndexOf("<color") > 0)
             {
-                int num = text.IndexOf("<color");
-                int num2 = text.IndexOf(">", num);
-                text = text.Remove(num, num2 - num + 1);
+                int tagStart = text.IndexOf("<color");
+                int tagEnd = text.IndexOf(">", tagStart);
+                text = text.Remove(tagStart, tagEnd - tagStart + 1);
             }
             text = text.Replace("</color>", string.Empty);
             this.additionalText.text = text;
@@ -207,16 +207,16 @@ public class ChallengeInfo : PopUpScript
             this.rewardInGamePlane.GetComponent<Image>().color = this.regularColor;
             if (this.gameController.GetChallengeController().isFailed)
             {
-                string text2 = challenge.GetChallengeDescription();
-                while (text2.LastIndexOf("<color") > 0)
+                string text = challenge.GetChallengeDescription();
+                while (text.LastIndexOf("<color") > 0)
                 {
-                    int num3 = text2.IndexOf("<color");
-                    int num4 = text2.IndexOf(">", num3);
-                    text2 = text2.Remove(num3, num4 - num3 + 1);
+                    int tagStart = text.IndexOf("<color");
+                    int tagEnd = text.IndexOf(">", tagStart);
+                    text = text.Remove(tagStart, tagEnd - tagStart + 1);
                 }
-                text2 = text2.Replace("</color>", string.Empty);
+                text = text.Replace("</color>", string.Empty);
                 this.additionalText.color = this.textFailedColor;
-                this.additionalText.text = text2;
+                this.additionalText.text = text;
                 this.backGround.GetComponent<Image>().color = this.failedColor;
                 this.backHead.GetComponent<Image>().color = this.failedColor;
                 this.backLeft.GetComponent<Image>().color = this.failedPlanesColor;
