@@ -346,19 +346,17 @@ public class ChallengeInfo : PopUpScript
 		// Threshold for the button morph: half the overflow or half of maxSteps, whichever is
 		// smaller. Example: overflow 40 gives 20, so stars 1 to 19 fade the multiplier plane out,
 		// star 20 swaps states, and later stars fade the star plane in.
-		float num = Mathf.Min(this.maxSteps / 2f, (this.maxCounter - this.limit) / 2f);
-		// If the counter does not exceed the limit, num is zero or negative, so the first branch
+		float threshold = Mathf.Min(this.maxSteps / 2f, (this.maxCounter - this.limit) / 2f);
+		// If the counter does not exceed the limit, threshold is zero or negative, so the first branch
 		// never runs and the float equality in the next test rarely holds; the last branch then
-		// divides by num.
-		if (this.starForMetamorf < num)
+		// divides by threshold.
+		if (this.starForMetamorf < threshold)
 		{
-			float num2 = this.rewardMultPlane.GetComponent<CanvasGroup>().alpha;
-			num2 = Mathf.Lerp(1f, 0f, this.starForMetamorf / num);
-			this.rewardMultPlane.GetComponent<CanvasGroup>().alpha = num2;
-			Color color = this.LerpColor(this.btnMulColor, this.btnGlowColor, this.starForMetamorf / num);
+			this.rewardMultPlane.GetComponent<CanvasGroup>().alpha = Mathf.Lerp(1f, 0f, this.starForMetamorf / threshold);
+			Color color = this.LerpColor(this.btnMulColor, this.btnGlowColor, this.starForMetamorf / threshold);
 			this.okBtn.GetComponent<Image>().color = color;
 		}
-		else if (this.starForMetamorf == num)
+		else if (this.starForMetamorf == threshold)
 		{
 			this.SetActiveBtnState(true);
 			this.rewardMultPlane.GetComponent<CanvasGroup>().alpha = 0f;
@@ -367,10 +365,8 @@ public class ChallengeInfo : PopUpScript
 		}
 		else
 		{
-			float num3 = this.rewardStarPlane.GetComponent<CanvasGroup>().alpha;
-			num3 = Mathf.Lerp(0f, 1f, (this.starForMetamorf - num) / num);
-			this.rewardStarPlane.GetComponent<CanvasGroup>().alpha = num3;
-			Color color2 = this.LerpColor(this.btnGlowColor, this.btnStarColor, (this.starForMetamorf - num) / num);
+			this.rewardStarPlane.GetComponent<CanvasGroup>().alpha = Mathf.Lerp(0f, 1f, (this.starForMetamorf - threshold) / threshold);
+			Color color2 = this.LerpColor(this.btnGlowColor, this.btnStarColor, (this.starForMetamorf - threshold) / threshold);
 			this.okBtn.GetComponent<Image>().color = color2;
 			this.rewStarCount.text = string.Empty + (int)this.gameController.addStarsForChallenge;
 		}
