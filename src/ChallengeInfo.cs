@@ -419,16 +419,16 @@ public class ChallengeInfo : PopUpScript
 					// Example: maxCounter 150, limit 100, vStep 2 gives 25 steps; with 5 reward
 					// stars that is one star every 5 frames. The interval is floored to 1 so the
 					// modulo below never divides by zero or fires less than once per step.
-					float num = (this.maxCounter - this.limit) / this.vStep;
-					num = (int)(num / this.gameController.addStarsForChallenge.GetValue());
-					if (num < 1f)
+					float starSpacing = (this.maxCounter - this.limit) / this.vStep;
+					starSpacing = (int)(starSpacing / this.gameController.addStarsForChallenge.GetValue());
+					if (starSpacing < 1f)
 					{
-						num = 1f;
+						starSpacing = 1f;
 					}
 					// frameToDelay keeps counting after the delay, so stars fire on frames
 					// divisible by the spacing, not on steps counted from the moment the limit was
 					// passed.
-					if ((float)this.frameToDelay % num == 0f)
+					if (this.frameToDelay % starSpacing == 0f)
 					{
 						this.tryShootStar(false);
 					}
@@ -474,8 +474,8 @@ public class ChallengeInfo : PopUpScript
 				// At 3 units per second the slide takes about a third of a second. Fading out
 				// reaches zero alpha halfway through; fading in is fully opaque after a quarter.
 				this.timeForShift += Time.deltaTime * 3f;
-				float num2 = this.fadeShift * this.currentMoveCurve.Evaluate(this.timeForShift);
-				this.plane.anchoredPosition = new Vector2(0f, this.anchoredPos.y + num2);
+				float shift = this.fadeShift * this.currentMoveCurve.Evaluate(this.timeForShift);
+				this.plane.anchoredPosition = new Vector2(0f, this.anchoredPos.y + shift);
 				if (this.currentMoveCurve == this.fadeOutCurve)
 				{
 					this.canvasGroup.alpha = 1f - this.timeForShift * 2f;
