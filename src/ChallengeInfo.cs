@@ -509,52 +509,52 @@ public class ChallengeInfo : PopUpScript
 	public void CenteredMenuInfo()
 	{
 		float preferredWidth = this.skipCostText.preferredWidth;
-		Vector3 vector = this.skipCostText.rectTransform.anchoredPosition;
+		Vector3 pos = this.skipCostText.rectTransform.anchoredPosition;
 		// The cost text and its icon are placed as a pair centered on the button; the constants
 		// are pixel offsets for the icon width and spacing.
-		vector.x = -preferredWidth / 2f + this.skipCostImg.rectTransform.sizeDelta.x / 2f + 1f - 4f;
-		this.skipCostText.rectTransform.anchoredPosition = vector;
-		vector.x = -preferredWidth / 2f - 1f - 4f;
-		this.skipCostImg.rectTransform.localPosition = vector;
+		pos.x = -preferredWidth / 2f + this.skipCostImg.rectTransform.sizeDelta.x / 2f + 1f - 4f;
+		this.skipCostText.rectTransform.anchoredPosition = pos;
+		pos.x = -preferredWidth / 2f - 1f - 4f;
+		this.skipCostImg.rectTransform.localPosition = pos;
 		preferredWidth = this.skipInRewardCostText.preferredWidth + 10f + 4f;
-		vector = this.skipInRewardCostText.rectTransform.anchoredPosition;
-		vector.x = -preferredWidth / 2f + 10f + 2f;
-		this.skipInRewardCostText.rectTransform.anchoredPosition = vector;
-		vector.x = -preferredWidth / 2f;
-		this.skipInRewardCostImg.rectTransform.anchoredPosition = vector;
+		pos = this.skipInRewardCostText.rectTransform.anchoredPosition;
+		pos.x = -preferredWidth / 2f + 10f + 2f;
+		this.skipInRewardCostText.rectTransform.anchoredPosition = pos;
+		pos.x = -preferredWidth / 2f;
+		this.skipInRewardCostImg.rectTransform.anchoredPosition = pos;
 	}
 
 	public void DebugReRoll()
 	{
-		bool flag = !this.gameController.GetChallengeController().payForChallenge;
+		bool canReroll = !this.gameController.GetChallengeController().payForChallenge;
 		if (this.gameController.GetChallengeController().payForChallenge)
 		{
 			// Rerolling costs stars only when payForChallenge is set; without enough stars nothing
 			// changes.
 			if (this.gameController.totalStars >= this.gameController.GetChallengeController().rerolLvlCost)
 			{
-				flag = true;
+				canReroll = true;
 				this.gameController.totalStars -= this.gameController.GetChallengeController().rerolLvlCost;
                 this.guiController.SetTotalStars(this.gameController.totalStars.GetValue());
 			}
 			else
 			{
-				flag = false;
+				canReroll = false;
 			}
 		}
-		if (flag)
+		if (canReroll)
 		{
-			int num = this.gameController.GetChallengeController()._lvl.GetValue();
+			int lvl = this.gameController.GetChallengeController()._lvl.GetValue();
 			// Reroll picks a level between 3 levels back (5 once the level reaches 100) and the
 			// current one inclusive, floored at 0. Example: level 2 gives 0..2, level 120 gives
 			// 115..120.
-			int num2 = num - ((num < 100) ? 3 : 5);
-			if (num2 < 0)
+			int minLvl = lvl - ((lvl < 100) ? 3 : 5);
+			if (minLvl < 0)
 			{
-				num2 = 0;
+				minLvl = 0;
 			}
-			num = UnityEngine.Random.Range(num2, num + 1);
-			this.gameController.GetChallengeController().ReMakeLvlChallenge(num);
+			lvl = UnityEngine.Random.Range(minLvl, lvl + 1);
+			this.gameController.GetChallengeController().ReMakeLvlChallenge(lvl);
 			this.WaitConfirm(null, null, null, null);
 			this.skipBtn.gameObject.SetActive(true);
 		}
@@ -602,18 +602,18 @@ public class ChallengeInfo : PopUpScript
 			this.backLeft.GetComponent<Image>().color = this.LerpColor(this.backLeft.GetComponent<Image>().color, this.complitedPlanesColor, 0.15f);
 			this.backRight.GetComponent<Image>().color = this.LerpColor(this.backRight.GetComponent<Image>().color, this.complitedPlanesColor, 0.15f);
 			this.backSlider.GetComponent<Image>().color = this.LerpColor(this.backSlider.GetComponent<Image>().color, this.complitedColor, 0.15f);
-			float num = this.skipBtn.GetComponent<CanvasGroup>().alpha;
-			this.skipBtn.GetComponent<CanvasGroup>().alpha = Mathf.Lerp(num, 0f, 0.15f);
-			num = this.rewardInGamePlane.GetComponent<CanvasGroup>().alpha;
-			this.rewardInGamePlane.GetComponent<CanvasGroup>().alpha = Mathf.Lerp(num, 0f, 0.15f);
-			num = this.okBtn.GetComponent<CanvasGroup>().alpha;
-			this.okBtn.GetComponent<CanvasGroup>().alpha = Mathf.Lerp(num, 1f, 0.15f);
+			float alpha = this.skipBtn.GetComponent<CanvasGroup>().alpha;
+			this.skipBtn.GetComponent<CanvasGroup>().alpha = Mathf.Lerp(alpha, 0f, 0.15f);
+			alpha = this.rewardInGamePlane.GetComponent<CanvasGroup>().alpha;
+			this.rewardInGamePlane.GetComponent<CanvasGroup>().alpha = Mathf.Lerp(alpha, 0f, 0.15f);
+			alpha = this.okBtn.GetComponent<CanvasGroup>().alpha;
+			this.okBtn.GetComponent<CanvasGroup>().alpha = Mathf.Lerp(alpha, 1f, 0.15f);
 			if (this.gameController.gameState == GameController.GameState.GAME_DIE)
 			{
-				num = this.rewardMultPlane.GetComponent<CanvasGroup>().alpha;
-				this.rewardMultPlane.GetComponent<CanvasGroup>().alpha = Mathf.Lerp(num, 1f, 0.15f);
-				num = this.rewardSkipPlane.GetComponent<CanvasGroup>().alpha;
-				this.rewardSkipPlane.GetComponent<CanvasGroup>().alpha = Mathf.Lerp(num, 0f, 0.15f);
+				alpha = this.rewardMultPlane.GetComponent<CanvasGroup>().alpha;
+				this.rewardMultPlane.GetComponent<CanvasGroup>().alpha = Mathf.Lerp(alpha, 1f, 0.15f);
+				alpha = this.rewardSkipPlane.GetComponent<CanvasGroup>().alpha;
+				this.rewardSkipPlane.GetComponent<CanvasGroup>().alpha = Mathf.Lerp(alpha, 0f, 0.15f);
 				this.rewardStarPlane.GetComponent<CanvasGroup>().alpha = 0f;
 				this.okBtn.GetComponent<Image>().color = this.LerpColor(this.okBtn.GetComponent<Image>().color, this.btnMulColor, 0.15f);
 			}
@@ -644,7 +644,7 @@ public class ChallengeInfo : PopUpScript
 		// Each call moves skipAmount stars and reschedules itself every 0.05 s until the cost is
 		// used up; the last call carries the remainder so the total matches the cost. Example:
 		// cost 7 with skipAmount 3 gives 3, 3, then 1.
-		int num = this.skipAmount;
+		int batch = this.skipAmount;
 		this.starsToSkip -= this.skipAmount;
 		if (this.starsToSkip > 0)
 		{
@@ -653,7 +653,7 @@ public class ChallengeInfo : PopUpScript
 		}
 		else
 		{
-			num = this.skipAmount + this.starsToSkip;
+			batch = this.skipAmount + this.starsToSkip;
 			this.starsToSkip = 0;
 			this.tryAddSkipStars(true);
 		}
@@ -667,36 +667,36 @@ public class ChallengeInfo : PopUpScript
 		{
 			// On the lose screen the stars are taken from the lose menu's count, one batch per
 			// call.
-			this.loseMenu.AddToLastSendetStars(-num);
+			this.loseMenu.AddToLastSendetStars(-batch);
 		}
 	}
 
 	public void DebugSkip()
 	{
-		bool flag = !this.gameController.GetChallengeController().payForChallenge;
+		bool canSkip = !this.gameController.GetChallengeController().payForChallenge;
 		if (this.gameController.GetChallengeController().payForChallenge)
 		{
 			this.starsToSkip = this.gameController.GetChallengeController().skipLvlCost;
 			// On the lose screen the available stars come from the lose menu's collection rather
 			// than the total.
-			int num = (this.gameController.gameState != GameController.GameState.GAME_DIE) ? this.gameController.totalStars.GetValue() : this.loseMenu.GetStarsCollectonLvl();
-			if (num >= this.gameController.GetChallengeController().skipLvlCost)
+			int availableStars = (this.gameController.gameState != GameController.GameState.GAME_DIE) ? this.gameController.totalStars.GetValue() : this.loseMenu.GetStarsCollectonLvl();
+			if (availableStars >= this.gameController.GetChallengeController().skipLvlCost)
 			{
-				flag = true;
+				canSkip = true;
 				this.gameController.SkipChallengePress();
 				this.gameController.totalStars -= this.gameController.GetChallengeController().skipLvlCost;
                 this.guiController.SetTotalStars(this.gameController.totalStars.GetValue());
 			}
 			else
 			{
-				flag = false;
+				canSkip = false;
 			}
 		}
-		if (flag)
+		if (canSkip)
 		{
 			// Slider distance left to the limit, split evenly over the skip stars so the bar fills
 			// as they land.
-			int num2 = (int)(this.limit - this.gameController.GetChallengeController().challenge.mainTask.counter);
+			int distanceLeft = (int)(this.limit - this.gameController.GetChallengeController().challenge.mainTask.counter);
 			this.gameController.GetChallengeController().NextLvlChallenge();
 			this.skipBtn.interactable = false;
 			// Above 20 stars the batch size grows so about 20 stars fly; at 20 or fewer each star
@@ -707,7 +707,7 @@ public class ChallengeInfo : PopUpScript
 			}
 			this.skippingsStars = this.starsToSkip / this.skipAmount;
 			// A skip cost of 0 gives zero stars here, making the float division infinite or NaN.
-			this.sliderSkipDelta = (float)num2 / (float)this.skippingsStars;
+			this.sliderSkipDelta = (float)distanceLeft / (float)this.skippingsStars;
 			this.skipBtn.GetComponent<CanvasGroup>().alpha = 1f;
 			this.rewardInGamePlane.GetComponent<CanvasGroup>().alpha = 1f;
 			this.okBtn.GetComponent<CanvasGroup>().alpha = 0f;
@@ -850,7 +850,7 @@ public class ChallengeInfo : PopUpScript
 			if (this.loseMenu.GetStarsCollectonLvl() >= this.gameController.GetChallengeController().skipLvlCost)
 			{
 				this.starsToSkip = this.gameController.GetChallengeController().skipLvlCost;
-				int num = (int)(this.limit - this.gameController.GetChallengeController().challenge.mainTask.counter);
+				int distanceLeft = (int)(this.limit - this.gameController.GetChallengeController().challenge.mainTask.counter);
 				this.gameController.SkipChallengePress();
 				this.gameController.totalStars -= this.gameController.GetChallengeController().skipLvlCost;
                 guiController.SetTotalStars(this.gameController.totalStars.GetValue());
@@ -861,7 +861,7 @@ public class ChallengeInfo : PopUpScript
 					this.skipAmount = (int)((float)this.starsToSkip / 20f);
 				}
 				this.skippingsStars = this.starsToSkip / this.skipAmount;
-				this.sliderSkipDelta = (float)num / (float)this.skippingsStars;
+				this.sliderSkipDelta = (float)distanceLeft / (float)this.skippingsStars;
 				this.rewardInGamePlane.GetComponent<CanvasGroup>().alpha = 1f;
 				this.rewardStarPlane.SetActive(false);
 				this.rewardMultPlane.SetActive(true);
