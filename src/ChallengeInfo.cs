@@ -260,7 +260,7 @@ public class ChallengeInfo : PopUpScript
         this.RewardMulCountText.text = "X" + this.gameController.GetChallengeController().nextLvlReward;
         this.sliderText.text = string.Empty + counter;
         this.slider.maxValue = this.limit;
-        this.slider.value = (float)challenge.mainTask.counter;
+        this.slider.value = challenge.mainTask.counter;
         this.isComplited = this.gameController.GetChallengeController().IsComplited();
         this.skipCostText.text = string.Empty + this.gameController.GetChallengeController().skipLvlCost;
         this.skipInRewardCostText.text = string.Empty + this.gameController.GetChallengeController().skipLvlCost;
@@ -703,7 +703,7 @@ public class ChallengeInfo : PopUpScript
 			// counts as one. skipAmount keeps the larger value for later skips.
 			if (this.starsToSkip > 20)
 			{
-				this.skipAmount = (int)((float)this.starsToSkip / 20f);
+				this.skipAmount = (int)(this.starsToSkip / 20f);
 			}
 			this.skippingsStars = this.starsToSkip / this.skipAmount;
 			// A skip cost of 0 gives zero stars here, making the float division infinite or NaN.
@@ -817,7 +817,7 @@ public class ChallengeInfo : PopUpScript
 			{
 				this.isStarSpawn = true;
 				this.endStarsForTask = this.gameController.addStarsForChallenge.GetValue();
-				this.starsForTask = (float)this.endStarsForTask;
+				this.starsForTask = this.endStarsForTask;
 				base.Invoke("SpawnStar", 0.05f);
 			}
 			else if (!this.isXMulSpawn)
@@ -858,7 +858,7 @@ public class ChallengeInfo : PopUpScript
 				this.okBtn.GetComponent<Button>().interactable = false;
 				if (this.starsToSkip > 20)
 				{
-					this.skipAmount = (int)((float)this.starsToSkip / 20f);
+					this.skipAmount = (int)(this.starsToSkip / 20f);
 				}
 				this.skippingsStars = this.starsToSkip / this.skipAmount;
 				this.sliderSkipDelta = (float)distanceLeft / (float)this.skippingsStars;
