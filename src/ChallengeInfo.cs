@@ -314,13 +314,13 @@ public class ChallengeInfo : PopUpScript
 
 	public void DeleteStars()
 	{
-        foreach (Transform obj in this.starSpawner.transform)
+        foreach (Transform child in this.starSpawner.transform)
         {
-            Destroy(obj.gameObject);
+            Destroy(child.gameObject);
         }
-        foreach (Transform obj in this.starSpawnerCenter.transform)
+        foreach (Transform child in this.starSpawnerCenter.transform)
         {
-            Destroy(obj.gameObject);
+            Destroy(child.gameObject);
         }
     }
 
@@ -747,9 +747,9 @@ public class ChallengeInfo : PopUpScript
 
 	public void DebugIsPayFor(Toggle toggle)
 	{
-		Toggle componentInChildren = guiController.GetMainMenuScript().OptionBtn.GetComponentInChildren<Toggle>();
-		this.gameController.GetChallengeController().payForChallenge = componentInChildren.isOn;
-		this.challengeChangePlane.SetActive(!componentInChildren.isOn);
+		Toggle payToggle = guiController.GetMainMenuScript().OptionBtn.GetComponentInChildren<Toggle>();
+		this.gameController.GetChallengeController().payForChallenge = payToggle.isOn;
+		this.challengeChangePlane.SetActive(!payToggle.isOn);
 	}
 
 	public void UpdateGUI()
@@ -1045,15 +1045,15 @@ public class ChallengeInfo : PopUpScript
 	public void TryShootX()
 	{
 		this.gameController.starBlowSound2.Play();
-		GUIStar component = this.loseMenu.xMode;
-		component.gameObject.SetActive(true);
-		component.transform.localScale = new Vector3(1f, 1f, 1f);
-		component.Shoot(new Vector3(0f, -30f, 0f), new Vector3(65f, -91.3f, 0f), AddX, true, 1f);
+		GUIStar xMode = this.loseMenu.xMode;
+		xMode.gameObject.SetActive(true);
+		xMode.transform.localScale = new Vector3(1f, 1f, 1f);
+		xMode.Shoot(new Vector3(0f, -30f, 0f), new Vector3(65f, -91.3f, 0f), AddX, true, 1f);
 		// The flying label shows the multiplier one below nextLvlReward, since nextLvlReward has
 		// already moved past the level just finished.
-		component.GetComponent<Text>().text = "X" + (this.gameController.GetChallengeController().nextLvlReward - 1);
-		component.rndRotate.Set(0f, 0f, 0f);
-		component.destroyAtEnd = false;
+		xMode.GetComponent<Text>().text = "X" + (this.gameController.GetChallengeController().nextLvlReward - 1);
+		xMode.rndRotate.Set(0f, 0f, 0f);
+		xMode.destroyAtEnd = false;
 	}
 
 	public void AddX(bool isLast)
