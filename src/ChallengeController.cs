@@ -128,13 +128,13 @@ public class ChallengeController
 	{
 		// The skipped tutorial levels are read first: the next challenge below is generated and
 		// saved with them.
-		int sceleton = SPlayerPrefs.GetInt("skts");
+		int skippedCount = SPlayerPrefs.GetInt("skts");
 		// Guards against a negative stored count so the loop never runs backwards.
-		if(sceleton < 0)
+		if(skippedCount < 0)
 		{
-			sceleton = 0;
+			skippedCount = 0;
 		}
-		for(int i = 0;i < sceleton;i++)
+		for(int i = 0;i < skippedCount;i++)
 		{
 			int key = SPlayerPrefs.GetInt("skt" + i);
 			if(!skipedTutorTask.ContainsKey(key))
@@ -243,9 +243,9 @@ public class ChallengeController
 		}
 		else
 		{
-			int id = _lvl.GetValue();
+			int savedLvl = _lvl.GetValue();
 			GenerateChallenge(lvl, ref challenge);
-			_lvl = (IntEnc)id;
+			_lvl = (IntEnc)savedLvl;
 		}
 		RestartChallange();
 		SaveChallenge();
@@ -347,8 +347,8 @@ public class ChallengeController
 		// Overshoot ratio over the target; a zero limit is divided by 1 instead. Example: counter
 		// 150, limit 100 gives 0.5; at level 3 that is (int)(1.5*4*0.5) = 3 stars, rounded up to 5
 		// below.
-		float szt = (challenge.mainTask.counter - challenge.mainTask.curr_limmit) / ((challenge.mainTask.curr_limmit == 0) ? 1 : challenge.mainTask.curr_limmit);
-		int ret = (int)((1.5f * (challenge.lvl + 1)) * szt);
+		float overshoot = (challenge.mainTask.counter - challenge.mainTask.curr_limmit) / ((challenge.mainTask.curr_limmit == 0) ? 1 : challenge.mainTask.curr_limmit);
+		int ret = (int)((1.5f * (challenge.lvl + 1)) * overshoot);
 		if(ret <= 0)
 		{
 			return 0;
@@ -360,10 +360,10 @@ public class ChallengeController
 		}
 		// Rounds any positive bonus up to the next multiple of 5. Example: 7 becomes 10, 10 stays
 		// 10.
-		int devival = ret % 5;
-		if(devival > 0)
+		int remainder = ret % 5;
+		if(remainder > 0)
 		{
-			ret = ret - devival + 5;
+			ret = ret - remainder + 5;
 		}
 		return ret;
 	}
@@ -971,8 +971,8 @@ public class ChallengeController
 	void TryToAddPerRoundPerArea()
 	{
 		float rnd = Random.Range(0f, 1f);
-		float are = Random.Range(0f, 1f);
-		if(are > 0.6f)
+		float arenaRnd = Random.Range(0f, 1f);
+		if(arenaRnd > 0.6f)
 		{
 			if(minSkinLvl >= gameController.lvl_prefabs.Length)
 			{
