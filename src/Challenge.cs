@@ -33,7 +33,7 @@ public class Challenge
 		this.mainTask.curr_limmit = limmit;
 		this.isGlobal = isGlobal;
 		this.isPerArena = isPerArena;
-		limitForTutors = (float)limmit;
+		limitForTutors = limmit;
 	}
 
 	public string GetChallengeDescription()
