@@ -15,13 +15,13 @@ public class ChallengeFailedPlane : ChallengeComplPlane {
             // round; a tie reads BOMB.
             if (challengeController.challenge.subTask.ID == (int)TaskCheckers.TASKS.BONUS_BOMB_OR_SHOCK)
             {
-                string __msg = challengeController.challenge.subTask.failedMessage;
+                string message = challengeController.challenge.subTask.failedMessage;
                 if(TaskCheckers.dataPerRound.shock > TaskCheckers.dataPerRound.bombs)
-                    __msg = __msg.Replace("BONUS", "SHOCK");
+                    message = message.Replace("BONUS", "SHOCK");
                 else
-                    __msg = __msg.Replace("BONUS", "BOMB");
+                    message = message.Replace("BONUS", "BOMB");
 
-                complited.text = __msg;
+                complited.text = message;
             }
             else
             { complited.text = challengeController.challenge.subTask.failedMessage; }
