@@ -70,21 +70,21 @@ public class SkipForFreePopUp : PopUpScript
     /// </summary>
     void RebuildSkipinterval()
     {
-        int mul1 = 1;
+        int minutes = 1;
 
         if (skipTimeMul == 2)
-            mul1 = 1;
+            minutes = 1;
         else if (skipTimeMul == 3)
-            mul1 = 3;
+            minutes = 3;
         else if (skipTimeMul == 4)
-            mul1 = 5;
+            minutes = 5;
         else if (skipTimeMul == 5)
-            mul1 = 7;
+            minutes = 7;
         else if (skipTimeMul > 5)
-            mul1 = 10;
+            minutes = 10;
 
-        mul1 = mul1 > 60 * 3 ? 60 * 3 : mul1;
-        skipInterval = new TimeSpan(0, mul1, 0);
+        minutes = minutes > 60 * 3 ? 60 * 3 : minutes;
+        skipInterval = new TimeSpan(0, minutes, 0);
     }
 
     public void WaitConfirm(WaitReturn waitReturn, SkipReturn skipReturn, bool isSkipChallenge)
@@ -151,8 +151,8 @@ public class SkipForFreePopUp : PopUpScript
         SetBtnUnactive(skinFacebookBtn, gameController.IsFaceBookReward());
 
         DateTime cur1 = DateTime.Now;
-        TimeSpan time1 = cur1 - lastSkipDate;
-        if (time1 >= skipInterval)
+        TimeSpan sinceLastSkip = cur1 - lastSkipDate;
+        if (sinceLastSkip >= skipInterval)
         {
            
             SetBtnUnactive(watchVideoBtn, CommercialController.Instance.IsRewardVideoAwailable());
@@ -266,9 +266,9 @@ public class SkipForFreePopUp : PopUpScript
     {
         DateTime cur = DateTime.Now;
 
-        TimeSpan time1 = cur - lastSkipDate;
+        TimeSpan sinceLastSkip = cur - lastSkipDate;
 
-        if (time1 >= skipInterval)
+        if (sinceLastSkip >= skipInterval)
         {
             if (!isChangeVideoState)
             {
@@ -280,7 +280,7 @@ public class SkipForFreePopUp : PopUpScript
         }
         else
         {
-            TimeSpan dt = skipInterval - time1;
+            TimeSpan dt = skipInterval - sinceLastSkip;
 
             // Shown as mm:ss, e.g. 65 seconds left reads "01:05". Hours are not shown.
             watchWaitText.text = (dt.Minutes < 10 ? "0" : string.Empty) + dt.Minutes + (dt.Seconds < 10 ? ":0" : ":") + dt.Seconds;
