@@ -96,7 +96,7 @@ public class GameController : MonoBehaviour
     public static string localyticsAppKeyIos = "YOUR_LOCALYTICS_APP_KEY";
 
     private bool[] isLvlPurchased;
-    private static int[] isLvlPrice = null;
+    private static int[] lvlPrices = null;
 
     public enum GameState
     {
@@ -114,7 +114,7 @@ public class GameController : MonoBehaviour
     private int challengeID;
     private ChallengeController challengeController;
     private System.DateTime prevTime;
-    private TimeSpan spawnLimit3;
+    private TimeSpan pushNotifyPeriod;
 
     public AudioMixerGroup musicGroup;
     public AudioMixerGroup soundGroup;
@@ -125,7 +125,7 @@ public class GameController : MonoBehaviour
     {
         // The screen is allowed to sleep after 60 seconds without input.
         Screen.sleepTimeout = 60;
-        spawnLimit3 = new TimeSpan(72, 0, 0);
+        pushNotifyPeriod = new TimeSpan(72, 0, 0);
         score = (IntEnc)0;
         bestScore = (IntEnc)0;
         stars = (IntEnc)0;
@@ -244,7 +244,7 @@ public class GameController : MonoBehaviour
 
         // The cache and the stored "PriceToUnlock" key are kept in step, so LvlInfo.Set and
         // LoadLvlsUnLock reapply the reduced price to new instances.
-        isLvlPrice[GetCurrLvlID()] = currLvlInfo.script.priceToUnlock;
+        lvlPrices[GetCurrLvlID()] = currLvlInfo.script.priceToUnlock;
 
         SPlayerPrefs.SetInt("PriceToUnlock" + GetCurrLvlID(), currLvlInfo.script.priceToUnlock);
 
@@ -262,10 +262,10 @@ public class GameController : MonoBehaviour
 
         if (isLvlPurchased == null)
         {
-            // isLvlPrice is static, so every controller shares one price cache. isLvlPurchased
+            // lvlPrices is static, so every controller shares one price cache. isLvlPurchased
             // belongs to this instance.
             isLvlPurchased = new bool[lvl_prefabs.Length];
-            isLvlPrice = new int[lvl_prefabs.Length];
+            lvlPrices = new int[lvl_prefabs.Length];
 
             for (int iter = 0; iter < lvl_prefabs.Length; iter++)
             {
@@ -276,10 +276,10 @@ public class GameController : MonoBehaviour
 
                 if(price >= 0)
                 {
-                    isLvlPrice[iter] = price;
+                    lvlPrices[iter] = price;
                 }else
                 {
-                    isLvlPrice[iter] = -1;
+                    lvlPrices[iter] = -1;
                 }
             }
         }
@@ -287,9 +287,9 @@ public class GameController : MonoBehaviour
         if (currLvlInfo != null)
         {
             // Only a saved price of 0 or more replaces the instance's price. -1 leaves it alone.
-            if (isLvlPrice[GetCurrLvlID()] >= 0)
+            if (lvlPrices[GetCurrLvlID()] >= 0)
             {
-                currLvlInfo.script.priceToUnlock = isLvlPrice[GetCurrLvlID()];
+                currLvlInfo.script.priceToUnlock = lvlPrices[GetCurrLvlID()];
             }
         }
     }
@@ -403,7 +403,7 @@ public class GameController : MonoBehaviour
             else
             {
                 DateTime timeNow = DateTime.Now;
-                prevTime = timeNow - spawnLimit3;
+                prevTime = timeNow - pushNotifyPeriod;
             }
 
             LoadLvlsUnLock();
@@ -1056,7 +1056,7 @@ public class GameController : MonoBehaviour
         TimeSpan castTime = timeNow - prevTime;
         // prevTime moves forward only after 72 hours or more, and it is saved after every round
         // either way.
-        if (castTime >= spawnLimit3)
+        if (castTime >= pushNotifyPeriod)
         {
             prevTime = timeNow;
             Debug.Log("PUSH NOTIFICATION");
@@ -1619,11 +1619,11 @@ public class GameController : MonoBehaviour
             script.gameController = gameController;
             script.RunInvoke();
 
-            if (isLvlPrice != null)
+            if (lvlPrices != null)
             {
-                if (isLvlPrice[index] >= 0)
+                if (lvlPrices[index] >= 0)
                 {
-                    script.priceToUnlock = isLvlPrice[index];
+                    script.priceToUnlock = lvlPrices[index];
                 }
             }
 
