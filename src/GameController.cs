@@ -442,7 +442,7 @@ public class GameController : MonoBehaviour
             totalStars = (IntEnc)CryptGetWithOldSupport("totalStars");
             // bestScore is read from storage, and SetBestScore below only pushes it to the GUI,
             // since the value is not lower than itself.
-            bestScore = bestScore = (IntEnc)CryptGetWithOldSupport("bestScore");
+            bestScore = (IntEnc)CryptGetWithOldSupport("bestScore");
             guiController.SetTotalStars(totalStars.GetValue());
             SetBestScore(bestScore.GetValue());
 
@@ -1709,7 +1709,7 @@ public class GameController : MonoBehaviour
     private Vector3 cameraShiftedPos;
     private Vector3 tmpBasePos;
 
-    private Vector3 firstSwipePos = (Vector2)new Vector2();
-    private Vector3 currentSwipePos = (Vector2)new Vector2();
+    private Vector3 firstSwipePos = new Vector2();
+    private Vector3 currentSwipePos = new Vector2();
     private bool isSwipeDown;
 }
