@@ -702,9 +702,9 @@ public class GameController : MonoBehaviour
     /// OnApplicationPause passes true when the app goes to the background. Notifications are then
     /// rebuilt with current progress, and a running game is paused.
     /// </summary>
-    void OnApplicationPause(bool focusStatus)
+    void OnApplicationPause(bool pauseStatus)
     {
-        if(focusStatus)
+        if(pauseStatus)
         {
             TestNotify();
         }
@@ -752,9 +752,9 @@ public class GameController : MonoBehaviour
             // end the frame early, so no taps or challenge checks run for it.
             if (GameMenu.scaleFactor <= 0.76f && guiController.OptionDEBUG && guiController.OptionDEBUG.activeInHierarchy == true)
             {
-                Vector3 v2d = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                Vector3 mouseWorldPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
-                if (v2d.x < -ObjPhysics.fieldSize.x * 1.2f || v2d.x > ObjPhysics.fieldSize.x * 1.2f)
+                if (mouseWorldPos.x < -ObjPhysics.fieldSize.x * 1.2f || mouseWorldPos.x > ObjPhysics.fieldSize.x * 1.2f)
                 {
                     return;
                 }
@@ -935,39 +935,39 @@ public class GameController : MonoBehaviour
         // digit count: one, two, or three or more.
         guiController.GetGameMenuScript().bestScore.text = string.Empty + (challengeController._lvl.GetValue() + 1);
 
-        float gXPos = 0.0f;
+        float xMulPosY = 0.0f;
         if (guiController.GetGameMenuScript().bestScore.text.Length <= 1)
         {
             guiController.GetGameMenuScript().xMulText.fontSize = 60;
             guiController.GetGameMenuScript().bestScore.fontSize = 85;
-            gXPos = -9.7f;
+            xMulPosY = -9.7f;
         }else 
         if (guiController.GetGameMenuScript().bestScore.text.Length == 2)
         {
             guiController.GetGameMenuScript().xMulText.fontSize = 55;
             guiController.GetGameMenuScript().bestScore.fontSize = 80;
-            gXPos = -9.2f;
+            xMulPosY = -9.2f;
         }else
         {
             guiController.GetGameMenuScript().xMulText.fontSize = 50;
             guiController.GetGameMenuScript().bestScore.fontSize = 60;
-            gXPos = -4.3f;
+            xMulPosY = -4.3f;
        }
 
         float mulWidth = guiController.GetGameMenuScript().bestScore.preferredWidth;
 
-        Vector3 m = guiController.GetGameMenuScript().bestScore.GetComponent<RectTransform>().anchoredPosition;
+        Vector3 anchoredPos = guiController.GetGameMenuScript().bestScore.GetComponent<RectTransform>().anchoredPosition;
         // The number is centred around x = -415 relative to the "x" label's width, with a 3-unit
         // gap on each side.
-        m.x = -mulWidth / 2.0f + guiController.GetGameMenuScript().xMulText.preferredWidth / 2.0f + 3 - 415;
-        guiController.GetGameMenuScript().bestScore.GetComponent<RectTransform>().anchoredPosition = m;
+        anchoredPos.x = -mulWidth / 2.0f + guiController.GetGameMenuScript().xMulText.preferredWidth / 2.0f + 3 - 415;
+        guiController.GetGameMenuScript().bestScore.GetComponent<RectTransform>().anchoredPosition = anchoredPos;
 
-        m = guiController.GetGameMenuScript().xMulText.GetComponent<RectTransform>().anchoredPosition;
+        anchoredPos = guiController.GetGameMenuScript().xMulText.GetComponent<RectTransform>().anchoredPosition;
 
-        m.x = -mulWidth / 2.0f - 3 - 415;
+        anchoredPos.x = -mulWidth / 2.0f - 3 - 415;
 
-        m.y = gXPos;
-        guiController.GetGameMenuScript().xMulText.GetComponent<RectTransform>().anchoredPosition = m;
+        anchoredPos.y = xMulPosY;
+        guiController.GetGameMenuScript().xMulText.GetComponent<RectTransform>().anchoredPosition = anchoredPos;
 
         Singleton<CommercialController>.Instance.EndUpAllCommercial();
     }
@@ -1053,10 +1053,10 @@ public class GameController : MonoBehaviour
     private void SendGAStatistic(bool isCoalDie)
     {
         DateTime timeNow = DateTime.Now;
-        TimeSpan castTime = timeNow - prevTime;
+        TimeSpan elapsedTime = timeNow - prevTime;
         // prevTime moves forward only after 72 hours or more, and it is saved after every round
         // either way.
-        if (castTime >= pushNotifyPeriod)
+        if (elapsedTime >= pushNotifyPeriod)
         {
             prevTime = timeNow;
             Debug.Log("PUSH NOTIFICATION");
@@ -1610,10 +1610,10 @@ public class GameController : MonoBehaviour
         /// </summary>
         public void Set(int index, GameController gameController)
         {
-            GameObject gameObj = lvls[index];
+            GameObject prefab = lvls[index];
 
             DifficultyManager.waveDifficulty = 0;
-            lvl = Instantiate(gameObj, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+            lvl = Instantiate(prefab, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
             this.index = index;
             script = lvl.GetComponent<LvlScript>();
             script.gameController = gameController;
