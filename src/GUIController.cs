@@ -758,14 +758,14 @@ public class GUIController : MonoBehaviour
 
         // Each restart creates a fresh copy of the plane under upCaption. The copy is made active
         // before it is parented.
-        ChallengeComplPlane score = (ChallengeComplPlane)Instantiate(
+        ChallengeComplPlane plane = Instantiate(
 			challengeComplPlane, challengeComplPlane.transform.position, Quaternion.identity);
 			
-        score.gameObject.SetActive(true);
+        plane.gameObject.SetActive(true);
 
-        score.gameObject.transform.SetParent(GetGameMenuScript().upCaption.transform);
+        plane.gameObject.transform.SetParent(GetGameMenuScript().upCaption.transform);
 		
-		gameController.GetChallengeController().RunHalfComplitedEventMultipleTimes(score);
+		gameController.GetChallengeController().RunHalfComplitedEventMultipleTimes(plane);
 
         ClickSource0.Play();
 	}
@@ -919,13 +919,13 @@ public class GUIController : MonoBehaviour
 
         float prefferedSize = GameMenuScript.stars.preferredWidth + 20;
 
-        Vector3 dimension = GameMenuScript.starsImg.rectTransform.localPosition;
+        Vector3 starsImgPos = GameMenuScript.starsImg.rectTransform.localPosition;
         // The star icon sits left of the count text with a 20-unit gap. For a text x of 100, a
         // text width of 40 and an icon width of 30: 100 - 60 - 15 = 25.
-        dimension.x = -prefferedSize - width / 2 +
+        starsImgPos.x = -prefferedSize - width / 2 +
 			GameMenuScript.stars.rectTransform.localPosition.x;
 
-        GameMenuScript.starsImg.rectTransform.localPosition = dimension;
+        GameMenuScript.starsImg.rectTransform.localPosition = starsImgPos;
 
 	}
 	
