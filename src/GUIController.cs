@@ -224,7 +224,7 @@ public class GUIController : MonoBehaviour
 	public void SendBestScore()
 	{
 		if(Authenticated)
-			PlayGameServices.submitScore(leaderboardId2, (long)gameController.bestScore.GetValue(), string.Empty);
+			PlayGameServices.submitScore(leaderboardId2, gameController.bestScore.GetValue(), string.Empty);
 	}
 
 	public void ShareToSocial()
