@@ -181,11 +181,11 @@ public class GameMenu : MonoBehaviour {
             {
                 isStartFadeOutAlert = true;
 
-                float a = fadeDuration / unfadeStartDuration;
-                DeadFade.color = new Color(1.0f, 1.0f, 1.0f, a);
+                float alpha = fadeDuration / unfadeStartDuration;
+                DeadFade.color = new Color(1.0f, 1.0f, 1.0f, alpha);
 
                 Vector2 oldSizeDelta = DeadFade.rectTransform.sizeDelta;
-                DeadFade.rectTransform.sizeDelta = new Vector2(oldSizeDelta.x, minDeadFadeHeight + a * nextFadeSizeStep*Mathf.Min(fadeCount, maxDeadFadeStep));
+                DeadFade.rectTransform.sizeDelta = new Vector2(oldSizeDelta.x, minDeadFadeHeight + alpha * nextFadeSizeStep*Mathf.Min(fadeCount, maxDeadFadeStep));
 
             }
             else if (fadeDuration >= deadFadeMaxPeriod)
