@@ -62,8 +62,7 @@ public class CaptionScript : MonoBehaviour {
                 tmpColor.a = life / maxLife;
                 // The offset grows with elapsed seconds, not elapsed/maxLife; with maxLife 1.2 the
                 // caption travels 1.2 × distance = 180 px while alpha drops from 1 to 0.
-                Vector3 Pos = startPos + (endPos - startPos) * (maxLife - life);
-                _transform.position = Pos;
+                _transform.position = startPos + (endPos - startPos) * (maxLife - life);
                 if (text) 
                 {
                     text.color = tmpColor;
