@@ -605,12 +605,12 @@ public class DifficultyWave
             case SpawnType.SPAWN_COAL:
                 {
                     //Создание нового зерна
-                    float maxC = diffManager.curr_maxCoalsOnLvl;
+                    float maxCoals = diffManager.curr_maxCoalsOnLvl;
                     // The cap is raised for the call and restored afterwards. This is so a wave
                     // spawn is not refused by the live limit on coals.
                     diffManager.curr_maxCoalsOnLvl = 50;
-                    var obj = diffManager.GetlvlScript().CreateCoal(-1f);
-                    diffManager.curr_maxCoalsOnLvl = maxC;
+                    var coal = diffManager.GetlvlScript().CreateCoal(-1f);
+                    diffManager.curr_maxCoalsOnLvl = maxCoals;
 
                     //Изменение позиции создания зерна
                     if (command.isValue1)
@@ -619,14 +619,14 @@ public class DifficultyWave
                         // jittered by ±50. It is clamped to 97% of the half-width. For example,
                         // with fieldSize.x 500 and value1 1, posX falls in 450..485.
                         float posX = Mathf.Clamp(waveScaleFactor * command.value1 * ObjPhysics.fieldSize.x + Random.Range(-50.0f, 50f), -0.97f * ObjPhysics.fieldSize.x, 0.97f * ObjPhysics.fieldSize.x);
-                        obj.ChangePhysicPos(new Vector3(posX, obj.GetTmpPosition().y, obj.GetTmpPosition().z));
-                        diffManager.GetlvlScript().physicController.CheckLocals(obj);
+                        coal.ChangePhysicPos(new Vector3(posX, coal.GetTmpPosition().y, coal.GetTmpPosition().z));
+                        diffManager.GetlvlScript().physicController.CheckLocals(coal);
                     }
 
                     //Изменение железной хватки зерна
                     if (command.isValue2)
                     {
-                        obj.localIronWill = command.value2;
+                        coal.localIronWill = command.value2;
                     }
 
                 }break;            
@@ -647,24 +647,24 @@ public class DifficultyWave
                             }                            
                         }
 
-                        int nMax = diffManager.curr_maxBombsOnScreen;
+                        int maxBombs = diffManager.curr_maxBombsOnScreen;
                         diffManager.curr_maxBombsOnScreen = 50;
-                        var obj = diffManager.GetlvlScript().CreateBomb(2);
-                        (obj as CoalGigantMyPhysic).SetLvlScript(lvlScript);
-                        diffManager.curr_maxBombsOnScreen = nMax;
+                        var boss = diffManager.GetlvlScript().CreateBomb(2);
+                        (boss as CoalGigantMyPhysic).SetLvlScript(lvlScript);
+                        diffManager.curr_maxBombsOnScreen = maxBombs;
 
                         //Изменение позиции создания босса
                         if (command.isValue1)
                         {
                             float posX = Mathf.Clamp(waveScaleFactor * command.value1 * ObjPhysics.fieldSize.x + Random.Range(-50.0f, 50f), -0.97f * ObjPhysics.fieldSize.x, 0.97f * ObjPhysics.fieldSize.x);
-                            obj.ChangePhysicPos(new Vector3(posX, obj.GetTmpPosition().y, obj.GetTmpPosition().z));
-                            diffManager.GetlvlScript().physicController.CheckLocals(obj);
+                            boss.ChangePhysicPos(new Vector3(posX, boss.GetTmpPosition().y, boss.GetTmpPosition().z));
+                            diffManager.GetlvlScript().physicController.CheckLocals(boss);
                         }
 
                         //Изменение железной хватки бомб
                         if (command.isValue2)
                         {
-                            obj.localIronWill = command.value2;
+                            boss.localIronWill = command.value2;
                         }
 
                         //Воспроизведение звука создания босса
@@ -675,23 +675,23 @@ public class DifficultyWave
 
             case SpawnType.SPAWN_LIGHT:
                 {
-                    int nMax = diffManager.curr_maxBombsOnScreen;
+                    int maxBombs = diffManager.curr_maxBombsOnScreen;
                     diffManager.curr_maxBombsOnScreen = 50;
-                    var obj = diffManager.GetlvlScript().CreateBomb(1);
-                    diffManager.curr_maxBombsOnScreen = nMax;
+                    var bomb = diffManager.GetlvlScript().CreateBomb(1);
+                    diffManager.curr_maxBombsOnScreen = maxBombs;
 
                     //Изменение позиции создания легкой бомбы
                     if (command.isValue1)
                     {
                         float posX = Mathf.Clamp(waveScaleFactor * command.value1 * ObjPhysics.fieldSize.x + Random.Range(-50.0f, 50f), -0.97f * ObjPhysics.fieldSize.x, 0.97f * ObjPhysics.fieldSize.x);
-                        obj.ChangePhysicPos(new Vector3(posX, obj.GetTmpPosition().y, obj.GetTmpPosition().z));
-                        diffManager.GetlvlScript().physicController.CheckLocals(obj);
+                        bomb.ChangePhysicPos(new Vector3(posX, bomb.GetTmpPosition().y, bomb.GetTmpPosition().z));
+                        diffManager.GetlvlScript().physicController.CheckLocals(bomb);
                     }
 
                     //Изменение железной хватки бомб
                     if (command.isValue2)
                     {
-                        obj.localIronWill = command.value2;
+                        bomb.localIronWill = command.value2;
                     }
 
                     //Изменение скорости снаряда
@@ -699,38 +699,38 @@ public class DifficultyWave
                     {
                         // Sets the upward speed to between 90% and 100% of value3. Stars below add
                         // speed instead of setting it.
-                        obj.airDensity = 0.96f;
-                        obj.velocity.y = Random.Range(command.value3*0.9f, command.value3);
+                        bomb.airDensity = 0.96f;
+                        bomb.velocity.y = Random.Range(command.value3*0.9f, command.value3);
                     }
 
                 }break;
 
             case SpawnType.SPAWN_BOMB:
                 {
-                    int nMax = diffManager.curr_maxBombsOnScreen;
+                    int maxBombs = diffManager.curr_maxBombsOnScreen;
                     diffManager.curr_maxBombsOnScreen = 50;
-                    var obj = diffManager.GetlvlScript().CreateBomb(0);
-                    diffManager.curr_maxBombsOnScreen = nMax;
+                    var bomb = diffManager.GetlvlScript().CreateBomb(0);
+                    diffManager.curr_maxBombsOnScreen = maxBombs;
 
                     //Изменение позиции создания бомбы
                     if (command.isValue1)
                     {
                         float posX = Mathf.Clamp(waveScaleFactor * command.value1 * ObjPhysics.fieldSize.x + Random.Range(-50.0f, 50f), -0.97f * ObjPhysics.fieldSize.x, 0.97f * ObjPhysics.fieldSize.x);
-                        obj.ChangePhysicPos(new Vector3(posX, obj.GetTmpPosition().y, obj.GetTmpPosition().z));
-                        diffManager.GetlvlScript().physicController.CheckLocals(obj);
+                        bomb.ChangePhysicPos(new Vector3(posX, bomb.GetTmpPosition().y, bomb.GetTmpPosition().z));
+                        diffManager.GetlvlScript().physicController.CheckLocals(bomb);
                     }
 
                     //Изменение железной хватки бомбы
                     if (command.isValue2)
                     {
-                        obj.localIronWill = command.value2;
+                        bomb.localIronWill = command.value2;
                     }
 
                     //Изменение скорости снаряда
                     if (command.isValue3)
                     {
-                        obj.airDensity = 0.96f;
-                        obj.velocity.y = Random.Range(command.value3 * 0.9f, command.value3);
+                        bomb.airDensity = 0.96f;
+                        bomb.velocity.y = Random.Range(command.value3 * 0.9f, command.value3);
                     }
                 }
                 break;
@@ -738,16 +738,16 @@ public class DifficultyWave
             case SpawnType.SPAWN_STAR:
                 {
                     //Создание звезды
-                    float maxS = diffManager.curr_maxStarsOnLvl;
+                    float maxStars = diffManager.curr_maxStarsOnLvl;
                     diffManager.curr_maxStarsOnLvl = 50;
-                    var obj = diffManager.GetlvlScript().CreateStar();                                        
-                    diffManager.curr_maxStarsOnLvl = maxS;
+                    var star = diffManager.GetlvlScript().CreateStar();                                        
+                    diffManager.curr_maxStarsOnLvl = maxStars;
 
                     //Изменение скорости звезды
                     if (command.isValue1)
                     {
-                        obj.airDensity = 0.96f;
-                        obj.velocity.y += Random.Range(command.value1 * 0.8f, command.value1);
+                        star.airDensity = 0.96f;
+                        star.velocity.y += Random.Range(command.value1 * 0.8f, command.value1);
                     }
 
                 }break;
