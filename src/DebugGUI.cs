@@ -81,7 +81,7 @@ public class DebugGUI : MonoBehaviour
     /// <summary>
     /// Highest tap mode id. SetTapMode wraps past this value back to 0.
     /// </summary>
-    int maxMode = 4;
+    int maxTapMode = 4;
     int maxParticleMode = 1;
 
     /// <summary>
@@ -183,49 +183,49 @@ public class DebugGUI : MonoBehaviour
     public void SerializeGUI()
     {
         savePanel.SetActive(true);
-        int num = 0;
-        foreach (KeyValuePair<Button, Mode> pos in modes)
+        int modeIndex = 0;
+        foreach (KeyValuePair<Button, Mode> entry in modes)
         {
             string str = string.Empty;
-            str += pos.Value.gravityForge + ";";
-            str += pos.Value.maxRadius + ";";
-            str += pos.Value.maxVelocityChange + ";";
-            str += pos.Value.maxVelocityByBorderChange + ";";
-            str += pos.Value.airForgeDef + ";";
-            str += pos.Value.shootDuration + ";";
-            str += pos.Value.gravityCoalOnShoot + ";";
-            str += pos.Value.gravityOnShoot + ";";
-            str += pos.Value.minRandomRadius + ";";
-            str += pos.Value.gravityOnManyColisions + ";";
-            str += pos.Value.maxAngularVelocity + ";";
-            str += pos.Value.SpawnCornEvery_value + ";";
-            str += pos.Value.SpawnCoalEvery_value + ";";
-            str += pos.Value.onColisionMode + ";";
-            str += pos.Value.onColisionFactor + ";";
-            str += pos.Value.tapmode + ";";
-            str += pos.Value.updateEvery + ";";
-            str += pos.Value.newLvlLocalsWSize + ";";
-            str += pos.Value.newLvlLocalsHSize + ";";
+            str += entry.Value.gravityForge + ";";
+            str += entry.Value.maxRadius + ";";
+            str += entry.Value.maxVelocityChange + ";";
+            str += entry.Value.maxVelocityByBorderChange + ";";
+            str += entry.Value.airForgeDef + ";";
+            str += entry.Value.shootDuration + ";";
+            str += entry.Value.gravityCoalOnShoot + ";";
+            str += entry.Value.gravityOnShoot + ";";
+            str += entry.Value.minRandomRadius + ";";
+            str += entry.Value.gravityOnManyColisions + ";";
+            str += entry.Value.maxAngularVelocity + ";";
+            str += entry.Value.SpawnCornEvery_value + ";";
+            str += entry.Value.SpawnCoalEvery_value + ";";
+            str += entry.Value.onColisionMode + ";";
+            str += entry.Value.onColisionFactor + ";";
+            str += entry.Value.tapmode + ";";
+            str += entry.Value.updateEvery + ";";
+            str += entry.Value.newLvlLocalsWSize + ";";
+            str += entry.Value.newLvlLocalsHSize + ";";
 
             // The button's label goes in at index 19, between the grid sizes and the iron-will
             // values. DeserializeGUI reads it back as the preset name. If the button has no Text,
             // nothing is written here and later fields shift down by one.
-            var t_value = pos.Key.GetComponentInChildren<Text>();
+            var t_value = entry.Key.GetComponentInChildren<Text>();
             if (t_value)
             {
                 str += t_value.text + ";";
             }
 
-			str += pos.Value.bombIronWill + ";";
-			str += pos.Value.shockIronWill + ";";
-			str += pos.Value.coalIronWill + ";";
+			str += entry.Value.bombIronWill + ";";
+			str += entry.Value.shockIronWill + ";";
+			str += entry.Value.coalIronWill + ";";
 
 			// Each string ends with ';', so Split yields one trailing empty element. Example: 23
 			// values give 24 parts.
-			PlayerPrefs.SetString("MODE" + num++, str);
+			PlayerPrefs.SetString("MODE" + modeIndex++, str);
         }
         // The empty string ends the list that DeserializeGUI reads, so a removed preset stays out.
-        PlayerPrefs.SetString("MODE" + num, string.Empty);
+        PlayerPrefs.SetString("MODE" + modeIndex, string.Empty);
         // PlayerPrefs.Save flushes the keys set above to device storage.
         PlayerPrefs.Save();
         savePanel.SetActive(false);
@@ -331,12 +331,12 @@ public class DebugGUI : MonoBehaviour
     public void DeserializeGUI()
     {
         savePanel.SetActive(true);
-        int num = 0;
+        int modeIndex = 0;
         try
         {
             while (true)
             {
-                string str = PlayerPrefs.GetString("MODE" + num);
+                string str = PlayerPrefs.GetString("MODE" + modeIndex);
                 if (str != string.Empty)
                 {
                     string[] strs = str.Split(new char[] { ';' });
@@ -390,7 +390,7 @@ public class DebugGUI : MonoBehaviour
 					RestartDelay();
                 }
                 else break;
-                num++;
+                modeIndex++;
             }
 			// Runs only after the loop ends without an exception, so the built-in presets are
 			// checked once all saved ones are in `modes`.
@@ -649,14 +649,14 @@ public class DebugGUI : MonoBehaviour
         savePanel.SetActive(!savePanel.activeInHierarchy);
     }
     /// <summary>
-    /// `button` indexes saveBtns and must be in range. With the delete toggle on, the slot is
+    /// `slot` indexes saveBtns and must be in range. With the delete toggle on, the slot is
     /// emptied and labeled "NONE". Otherwise a filled slot is applied live, and an empty slot does
     /// nothing.
     /// </summary>
-    public void SafeStateButton(int button)
+    public void SafeStateButton(int slot)
     {
         Mode mode = null;
-        Button btn = saveBtns[button];
+        Button btn = saveBtns[slot];
         if (isDeleteTogle.isOn)
         {
             if (modes.TryGetValue(btn, out mode))
@@ -732,7 +732,7 @@ public class DebugGUI : MonoBehaviour
     public void SetTapMode()
     {
         tapModeID += 1;
-        if (tapModeID > maxMode)
+        if (tapModeID > maxTapMode)
         {
             tapModeID = 0;
         }
@@ -781,14 +781,14 @@ public class DebugGUI : MonoBehaviour
         if (t_value)
         {
             string nowText = t_value.text;
-            int lastSlash = nowText.LastIndexOf(" ");
-            if (lastSlash == -1)
+            int lastSpace = nowText.LastIndexOf(" ");
+            if (lastSpace == -1)
             {
                 nowText += " " + slider.value.ToString(".000");
             }
             else
             {
-                nowText = nowText.Remove(lastSlash);
+                nowText = nowText.Remove(lastSpace);
                 nowText += " " + slider.value.ToString(".000");
             }
             t_value.text = nowText;
