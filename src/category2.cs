@@ -67,7 +67,7 @@ public class category2
         //(D2-5) Horizontal
         temp = new DifficultyWave(2, 4);
         // These commands are not in ascending order of their second argument: 1.8, 2.1, 2.3, 1.7,
-        // then 0 and 4. Nothing in this method sorts them.
+        // then 0 and 4. InitWave sorts them.
         temp.waveCommands.Add(new DifficultyWave.WaveCommand(DifficultyWave.SpawnType.SPAWN_COAL, 1.8f, 0.9f, 0));
         temp.waveCommands.Add(new DifficultyWave.WaveCommand(DifficultyWave.SpawnType.SPAWN_COAL, 2.1f, 0.4f));
         temp.waveCommands.Add(new DifficultyWave.WaveCommand(DifficultyWave.SpawnType.SPAWN_COAL, 2.3f, -0.4f));

@@ -17,8 +17,8 @@ public class category5
 		// Only the slot number is passed here. The next wave in this method adds a second argument
 		// of 1.
 		DifficultyWave difficultyWave = new DifficultyWave(5);
-		// Each Add creates its own command. Two entries with the same arguments, such as 22 and
-		// 20, therefore give two spawns rather than one.
+		// Each Add creates its own command. Two entries with the same arguments, such as the two
+		// coal at 6, therefore give two spawns rather than one.
 		difficultyWave.waveCommands.Add(new DifficultyWave.WaveCommand(DifficultyWave.SpawnType.SPAWN_COAL, 0f, -0.8f, 0.4f));
 		difficultyWave.waveCommands.Add(new DifficultyWave.WaveCommand(DifficultyWave.SpawnType.SPAWN_COAL, 0f, -0.6f, 0.4f));
 		difficultyWave.waveCommands.Add(new DifficultyWave.WaveCommand(DifficultyWave.SpawnType.SPAWN_LIGHT, 1f, 0.8f, 0.3f));

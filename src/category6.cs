@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Holds the spawn waves for difficulty slot 6, which is the largest set shown here.
+/// Holds the spawn waves for difficulty slot 6.
 /// </summary>
 public class category6
 {
@@ -14,8 +14,8 @@ public class category6
 	{
 		DifficultyWave difficultyWave = new DifficultyWave(6);
 		// The entries alternate between 0 and 0.3 while the second number steps from -0.9 to -0.1,
-		// giving a staggered column. Entries 91–95 repeat this pattern at 4 and 4.3, with the
-		// second number mirrored to the positive side.
+		// giving a staggered column. The next five entries repeat this pattern at 4 and 4.3, with
+		// the second number mirrored to the positive side.
 		difficultyWave.waveCommands.Add(new DifficultyWave.WaveCommand(DifficultyWave.SpawnType.SPAWN_COAL, 0f, -0.9f));
 		difficultyWave.waveCommands.Add(new DifficultyWave.WaveCommand(DifficultyWave.SpawnType.SPAWN_COAL, 0.3f, -0.6f));
 		difficultyWave.waveCommands.Add(new DifficultyWave.WaveCommand(DifficultyWave.SpawnType.SPAWN_COAL, 0f, -0.45f));
@@ -29,7 +29,7 @@ public class category6
 		// Bomb entries carry five arguments. The extra -39 appears only on these two bombs and on
 		// one light (which uses -29).
 		difficultyWave.waveCommands.Add(new DifficultyWave.WaveCommand(DifficultyWave.SpawnType.SPAWN_BOMB, 2f, -0.75f, 0.3f, -39f));
-		// This bomb mirrors the one at 96: the time is 6 instead of 2, and the second number is
+		// This bomb mirrors the one before it: the time is 6 instead of 2, and the second number is
 		// 0.75 instead of -0.75.
 		difficultyWave.waveCommands.Add(new DifficultyWave.WaveCommand(DifficultyWave.SpawnType.SPAWN_BOMB, 6f, 0.75f, 0.3f, -39f));
 		// These entries are added after the bombs, so this wave's list is not in order of its
@@ -73,8 +73,8 @@ public class category6
 		difficultyWave.waveCommands.Add(new DifficultyWave.WaveCommand(DifficultyWave.SpawnType.SPAWN_COAL, 12.5f, 0.6f, 0.3f));
 		difficultyWave.waveCommands.Add(new DifficultyWave.WaveCommand(DifficultyWave.SpawnType.SPAWN_COAL, 12f, 0.6f, 0.4f));
 		difficultyWave.waveCommands.Add(new DifficultyWave.WaveCommand(DifficultyWave.SpawnType.SPAWN_LIGHT, 13.5f, 0.8f, 0.1f));
-		// The stars use the same three values as in category5 (47, 77, 17). Equal entries at 136
-		// and 147 each produce a spawn.
+		// The stars use the same three values as in category5 (47, 77, 17). Equal entries, such
+		// as the two at 17 with 77, each produce a spawn.
 		difficultyWave.waveCommands.Add(new DifficultyWave.WaveCommand(DifficultyWave.SpawnType.SPAWN_STAR, 15f, 47f));
 		difficultyWave.waveCommands.Add(new DifficultyWave.WaveCommand(DifficultyWave.SpawnType.SPAWN_STAR, 15.5f, 47f));
 		difficultyWave.waveCommands.Add(new DifficultyWave.WaveCommand(DifficultyWave.SpawnType.SPAWN_STAR, 16f, 47f));
@@ -118,8 +118,8 @@ public class category6
 		difficultyWave.waveCommands.Add(new DifficultyWave.WaveCommand(DifficultyWave.SpawnType.SPAWN_COAL, 9f));
 		difficultyWave.waveCommands.Add(new DifficultyWave.WaveCommand(DifficultyWave.SpawnType.SPAWN_COAL, 9f));
 		difficultyWave.waveCommands.Add(new DifficultyWave.WaveCommand(DifficultyWave.SpawnType.SPAWN_BOMB, 10.5f));
-		// These star times are not ascending (12.5, 13, 12.5, 12, 10.5). The star at 179 has a
-		// lower first number than the one at 171.
+		// These star times are not ascending (12.5, 13, 12.5, 12, 10.5). The last star has a
+		// lower first number than the first one.
 		difficultyWave.waveCommands.Add(new DifficultyWave.WaveCommand(DifficultyWave.SpawnType.SPAWN_STAR, 11f, 47f));
 		difficultyWave.waveCommands.Add(new DifficultyWave.WaveCommand(DifficultyWave.SpawnType.SPAWN_STAR, 12.5f, 47f));
 		difficultyWave.waveCommands.Add(new DifficultyWave.WaveCommand(DifficultyWave.SpawnType.SPAWN_STAR, 13f, 47f));

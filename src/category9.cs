@@ -1,5 +1,5 @@
 /// <summary>
-/// This class has no members. The code shown never fills a difficulty slot from it.
+/// This class has no members. Nothing fills a difficulty slot from it.
 /// </summary>
 public class category9
 {
