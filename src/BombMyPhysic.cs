@@ -59,10 +59,9 @@ public class BombMyPhysic : StarMyPhysic
 		// Radius is a fixed share of the largest piece radius, unlike coal, which picks one of
 		// three sizes.
 		radius = MyPhysic.maxRadius * bombMul;
-		float scale = defaultSize;
 		// Truncated to a whole number, so the scale is always an integer; for example a radius of
 		// 68 with defaultSize 10 gives 13, not 13.6.
-		scale = (float)(int)(2f * radius / scale);
+		float scale = (int)(2f * radius / defaultSize);
 		_transform.localScale = new Vector3(scale, scale, scale);
 		// Spawns at a random x across the field, above its top edge at 1.2 times its half-height,
 		// so it falls in from out of view.

@@ -84,10 +84,9 @@ public class CoalGigantMyPhysic : StarMyPhysic
 		glow.transform.localScale = new Vector3(glowScale, glowScale, 1f);
 		localIronWill = coalGigantIronWill;
 		radius = Random.Range(coalGigantRadius * 0.9f, coalGigantRadius);
-		float scale = defaultSize;
 		// The 1.3 factor, against 2 for other pieces, makes the sprite smaller than its physics
 		// radius.
-		scale = (float)(int)(1.3f * radius / scale);
+		float scale = (int)(1.3f * radius / defaultSize);
 		centerShift = 0f;
 		moveLife = startLife;
 		isShotCoals = false;

@@ -35,10 +35,9 @@ public class CoalMyPhysic : MyPhysic
 			radius = (int)MyPhysic.maxRadius * coalMulRange.y;
 			break;
 		}
-		float scale = defaultSize;
 		// Scale is truncated to a whole number, so the sprite can be slightly smaller than the
 		// radius.
-		scale = (float)(int)(2f * radius / scale);
+		float scale = (int)(2f * radius / defaultSize);
 		_transform.localScale = new Vector3(scale, scale, scale);
 		tmpPosition.Set(Random.Range(0f - ObjPhysics.fieldSize.x, ObjPhysics.fieldSize.x), 1.2f * ObjPhysics.fieldSize.y, _transform.position.z);
 		Shoot();

@@ -68,10 +68,8 @@ public class MyPhysic : ObjPhysics
 			break;
 		}
 		
-		float scale = defaultSize;
-		
 		// Truncated to an integer scale: radius 90 with defaultSize 80 gives 2.475, then 2.
-		scale = (int)(2.2f*radius/scale);
+		float scale = (int)(2.2f*radius/defaultSize);
 
 		_transform.localScale = new Vector3(scale, scale, scale);
 		

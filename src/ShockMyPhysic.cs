@@ -186,10 +186,9 @@ public class ShockMyPhysic : BombMyPhysic
 		glow.GetComponent<SpriteRenderer>().color = glowTmpColor;
 
 		radius = maxRadius * shockMul;
-		float tmp = defaultSize;
 		// Truncation to int makes the scale a whole number, e.g. 2*52/120 becomes 0.
-		tmp = (int)(2 * radius / tmp);
-        _transform.localScale = new Vector3(tmp, tmp, tmp);
+		float scale = (int)(2 * radius / defaultSize);
+        _transform.localScale = new Vector3(scale, scale, scale);
 
 		float x = Random.Range(-ObjPhysics.fieldSize.x, ObjPhysics.fieldSize.x);
 		float y = 1.2f * ObjPhysics.fieldSize.y;

@@ -149,10 +149,9 @@ public class StarMyPhysic : MyPhysic
 	public override void ShootMe(float defaultSize)
 	{
 		radius = MyPhysic.starRadius;
-		float tmp = defaultSize;
 		// Truncation to int makes the scale a whole number.
-		tmp = (int)(radiusMultiple * 2 * radius / tmp);
-		_transform.localScale = new Vector3(tmp, tmp, tmp);
+		float scale = (int)(radiusMultiple * 2 * radius / defaultSize);
+		_transform.localScale = new Vector3(scale, scale, scale);
 		tmpPosition.Set(Random.Range(-ObjPhysics.fieldSize.x, ObjPhysics.fieldSize.x),
 			-ObjPhysics.fieldSize.y - maxRadius * 2, _transform.position.z);
 
