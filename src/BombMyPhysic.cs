@@ -92,7 +92,7 @@ public class BombMyPhysic : StarMyPhysic
 		_lvlScript.gameController.GetBombBlowAudio(0).pitch = Random.Range(0.89f, 1.11f);
 		_lvlScript.gameController.GetBombBlowAudio(0).Play();
 		// The blow object is optional; without it only the score and the removals happen.
-		if ((bool)blow)
+		if (blow)
 		{
 			blow.SetActive(true);
 			tmpBlowScale.Set(1f, 1f, 1f);
@@ -236,7 +236,7 @@ public class BombMyPhysic : StarMyPhysic
 			// The blast grows from 0 to explodeEndRadius; halfway through growth, with progress
 			// 0.5, the radius is 150.
 			explodeRadius = explodeEndRadius * (1f - progress);
-			if ((bool)blow)
+			if (blow)
 			{
 				GetBlowRenderMaterial().color = defBlowColor;
 				float blowScale = 2f * explodeRadius / defUnitBlowSize;
@@ -248,7 +248,7 @@ public class BombMyPhysic : StarMyPhysic
 		else if (moveLife <= (0f - maxExplodesLife))
 		{
 			ShowEndBlowScore();
-			if ((bool)blow)
+			if (blow)
 			{
 				blow.transform.SetParent(_transform);
 				blow.SetActive(false);
@@ -265,7 +265,7 @@ public class BombMyPhysic : StarMyPhysic
 			FireElements();
 			defBlowColor *= 0.8f;
 			defBlowColor.a *= 0.8f;
-			if ((bool)blow)
+			if (blow)
 			{
 				GetBlowRenderMaterial().color = defBlowColor;
 				float fadeBlowScale = 2f * explodeRadius / defUnitBlowSize;
@@ -376,7 +376,7 @@ public class BombMyPhysic : StarMyPhysic
 	private void OnDrawGizmos()
 	{
 		Gizmos.color = Color.white;
-		if ((bool)_transform)
+		if (_transform)
 		{
 			Gizmos.DrawSphere(_transform.position, explodeRadius);
 		}
