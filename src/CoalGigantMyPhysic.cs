@@ -184,7 +184,7 @@ public class CoalGigantMyPhysic : StarMyPhysic
 		{
 			// The glow grows from 0.05 to 0.25 as life is lost; with 15 starting life and 5 lost,
 			// the scale is about 0.117.
-			float glowScale = Mathf.Lerp(glowScaleRange.x, glowScaleRange.y, (float)(startLife - moveLife) / (float)startLife);
+			float glowScale = Mathf.Lerp(glowScaleRange.x, glowScaleRange.y, (startLife - moveLife) / startLife);
 			glow.transform.localScale = new Vector3(glowScale, glowScale, 1f);
 		}
 	}
