@@ -156,8 +156,8 @@ public class PhysicController : MonoBehaviour {
 	public List<ObjPhysics> GetLocalsList(int i, int j){
 		// Clamped to 0..size, not size+1, so callers passing raw indices never read past the
 		// padded grid.
-		i = (int) Mathf.Clamp(i, 0, localsWSize);
-		j = (int) Mathf.Clamp(j, 0, localsHSize);
+		i = Mathf.Clamp(i, 0, localsWSize);
+		j = Mathf.Clamp(j, 0, localsHSize);
 		return locals[i][j];
 	}
 	
