@@ -66,13 +66,11 @@ public class StarMyPhysic : MyPhysic
                 // endPos, raised by fixUp.
                 float v = moveLife / maxMoveLife;
 
-                float f = 0;
                 Vector3 end = endPos;
-                end.y += f + GameMenu.fixUp;
+                end.y += GameMenu.fixUp;
 
 
-                var newPos = startPos + (end - startPos) * (1 - v);
-				_transform.position = newPos;
+				_transform.position = startPos + (end - startPos) * (1 - v);
 
 				// The first 13% of the flight the star swells toward 1390.4, then shrinks toward
 				// 70.4. The rate is scaled to a 60 fps frame.
