@@ -72,7 +72,7 @@ public class BombMyPhysic : StarMyPhysic
 		_transform.position = tmpPosition;
 	}
 
-	public override bool MoveShootStar(LvlScript _lvlScript, bool param1 = false)
+	public override bool MoveShootStar(LvlScript _lvlScript, bool byBlast = false)
 	{
 		TaskCheckers.dataPerRound.bombs++;
 		lvlScript = _lvlScript;
@@ -209,8 +209,8 @@ public class BombMyPhysic : StarMyPhysic
 				// chain from firing one bomb twice.
 				if (starOverlap > 0f && star != this && !star.IsMoveShoot() && star.tag == "Bomb")
 				{
-					// param1 true marks a bomb set off by another bomb rather than by a tap.
-					star.MoveShootStar(lvlScript, param1: true);
+					// byBlast true marks a bomb set off by another bomb rather than by a tap.
+					star.MoveShootStar(lvlScript, byBlast: true);
 				}
 			}
 		}

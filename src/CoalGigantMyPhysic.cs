@@ -278,11 +278,11 @@ public class CoalGigantMyPhysic : StarMyPhysic
 		colider.velocity.y += deltaY;
 	}
 
-	public override bool MoveShootStar(LvlScript _lvlScript, bool param1 = false)
+	public override bool MoveShootStar(LvlScript _lvlScript, bool byBlast = false)
 	{
 		lvlScript = _lvlScript;
 		// A direct tap on the boss kills the player; only a bomb, passing true, does damage.
-		if (!param1)
+		if (!byBlast)
 		{
 			glow.SetActive(false);
 			lvlScript.RemoveCoalToPool(base.gameObject, true, true);

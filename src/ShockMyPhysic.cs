@@ -100,7 +100,7 @@ public class ShockMyPhysic : BombMyPhysic
 			   GameMenu.fixUp;
 	}
 
-	public override bool MoveShootStar(LvlScript _lvlScript, bool param1 = false)
+	public override bool MoveShootStar(LvlScript _lvlScript, bool byBlast = false)
 	{
 		TaskCheckers.dataPerRound.shock ++;
 

@@ -37,7 +37,7 @@ public class StarMyPhysic : MyPhysic
 	/// Removes the star from physics before the flight starts, so it no longer takes part in
 	/// collisions.
 	/// </summary>
-	public virtual bool MoveShootStar(LvlScript _lvlScript, bool param1 = false)
+	public virtual bool MoveShootStar(LvlScript _lvlScript, bool byBlast = false)
 	{
 		TaskCheckers.dataPerRound.stars ++;
 
@@ -206,19 +206,19 @@ public class StarMyPhysic : MyPhysic
 	{
 		//Surface friction
 		NormalizePos(ref relativePos, magnitude);
-		float tmp_2 = 0;
-		float tmp_1 = 0;
+		float deltaY = 0;
+		float deltaX = 0;
         // Pushes away along the contact normal, scaled by penetration. Each axis is capped at
         // starIronWill times maxVelocityChange.
-        tmp_1 = Mathf.Clamp(-relativePos.x * penetrate,
+        deltaX = Mathf.Clamp(-relativePos.x * penetrate,
             -maxVelocityChange * starIronWill,
             maxVelocityChange * starIronWill);
-        tmp_2 = Mathf.Clamp(-relativePos.y * penetrate,
+        deltaY = Mathf.Clamp(-relativePos.y * penetrate,
             -maxVelocityChange * starIronWill,
             maxVelocityChange * starIronWill);
         angularVelocity += 5.0f * relativePos.x;
-		velocity.x += tmp_1;
-		velocity.y += tmp_2;
+		velocity.x += deltaX;
+		velocity.y += deltaY;
 	}
 
     public void SetStarShowLife(float _starShowLife)
