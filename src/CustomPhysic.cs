@@ -420,15 +420,15 @@ public class CustomPhysic : ObjPhysics
 		
         if (!tmpInAppearance)
         {
-			float tmpWeight = ObjPhysics.fieldSize.x - radius;
-            if (tmpPosition.x - tmpWeight > 0.0)
+			float widthHalf = ObjPhysics.fieldSize.x - radius;
+            if (tmpPosition.x - widthHalf > 0.0)
             {
-				borderHit(tmpPosition.x - tmpWeight, M_PI_2);
+				borderHit(tmpPosition.x - widthHalf, M_PI_2);
             }
             else
-            if (tmpPosition.x + tmpWeight < 0.0)
+            if (tmpPosition.x + widthHalf < 0.0)
             {
-				borderHit(-(tmpPosition.x + tmpWeight), M_PI_2*3);
+				borderHit(-(tmpPosition.x + widthHalf), M_PI_2*3);
             }
             // Counters reset before the neighbour pass; ApplyForge in the next update reads them.
             minYColider = float.MaxValue;
