@@ -368,8 +368,8 @@ public class PhysicController : MonoBehaviour {
 				}
 			}
 		}
-		foreach(ObjPhysics b in zombie_corns){
-			RemoveCornFromPhysic(b.gameObject);
+		foreach(ObjPhysics zombieCorn in zombie_corns){
+			RemoveCornFromPhysic(zombieCorn.gameObject);
 		}
 		zombie_corns.Clear();
 		// Stored relative to the field bottom and never below zero; e.g. fieldSize.y = 10 and a
