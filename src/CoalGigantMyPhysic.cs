@@ -169,7 +169,7 @@ public class CoalGigantMyPhysic : StarMyPhysic
 				lvlScript.FireTextUnder(lvlScript.coalBossScore, new Vector3(GetTmpPosition().x, GetTmpPosition().y + 125f, GetTmpPosition().z), "+" + lvlScript.coalBossScore, lvlScript.coalParticleScoreColor, 60);
 				foreach (ObjPhysics star in lvlScript.physicController.stars)
 				{
-					if (star.type == 2)
+					if (star.type == ObjPhysics.OType.OBJ_COAL_KIND_BOW)
 					{
 						(star as CoalGigantMyPhysic).centerShift += 2f * coalGigantRadius;
 						if ((star as CoalGigantMyPhysic).centerShift > 0f)

@@ -241,7 +241,7 @@ public class LvlScript : MonoBehaviour {
             Quaternion rot;
             // Type 2 uses the fixed BigBossAngle; other types get a small random tilt of -15 to 14
             // degrees.
-            if (bombType == 2) {
+            if (bombType == ObjPhysics.OType.OBJ_COAL_KIND_BOW) {
                 rot = Quaternion.Euler(BigBossAngle);
             } else {
                 rot = Quaternion.Euler(new Vector3(0, 0, Random.Range(-15, 15)));

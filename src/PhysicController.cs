@@ -531,7 +531,7 @@ public class PhysicController : MonoBehaviour {
 					lvlScript.AddParticleWithColor(stars[i].transform.position, clBlue, 0, 0);
 					lvlScript.AddParticleWithColor(stars[i].transform.position, clBlue, 0, 0);
 					break;	
-				case 2:		
+				case ObjPhysics.OType.OBJ_COAL_KIND_BOW:		
 					lvlScript.AddParticleWithColor(stars[i].transform.position, lvlScript.coalParticleColor, 0, 0);
 					lvlScript.AddParticleWithColor(stars[i].transform.position, lvlScript.coalParticleColor, 0, 0);
 					lvlScript.AddParticleWithColor(stars[i].transform.position, lvlScript.coalParticleColor, 0, 0);
