@@ -21,8 +21,7 @@ public class OldPhysic : ObjPhysics
 	//время в течении которого снежок в режиме появления
 	protected float appearanceTime;
 	/// <summary>
-	/// GRAVITY_FORCE is declared below this field, so it is still zero when this initializer runs
-	/// and appearVel starts as (0, 0).
+	/// Upward pull during appearance, twice the gravity magnitude.
 	/// </summary>
 	public Vector2 appearVel = new Vector2(0, -GRAVITY_FORCE*2);
 	//угловая скорость вращения
