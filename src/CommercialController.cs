@@ -195,11 +195,11 @@ public class CommercialController : Singleton<CommercialController>, AppodealAds
     /// comes before the closed event (false), the later close finds no callback and is ignored, so
     /// the watch is not reported as failed.
     /// </summary>
-    private void appODealcallbackCall(bool v)
+    private void appODealcallbackCall(bool isWatched)
     {
         if (_rewardReturn != null)
         {
-            _rewardReturn(v);
+            _rewardReturn(isWatched);
             _rewardReturn = null;
             isAppODealOnScreen = false;
         }
@@ -209,7 +209,7 @@ public class CommercialController : Singleton<CommercialController>, AppodealAds
     public void onInterstitialLoaded()
     {
         print("Interstitial loaded");
-        isAppOdealLoaded++;
+        appodealLoadedCount++;
     }
     public void onInterstitialFailedToLoad()
     {
@@ -236,7 +236,7 @@ public class CommercialController : Singleton<CommercialController>, AppodealAds
     public void onRewardedVideoLoaded()
     {
         print("RewardedVideo loaded");
-        isAppOdealLoaded++;
+        appodealLoadedCount++;
     }
     public void onRewardedVideoFailedToLoad()
     {
@@ -261,7 +261,7 @@ public class CommercialController : Singleton<CommercialController>, AppodealAds
     public void onNonSkippableVideoLoaded()
     {
         print("NonSkippableVideo loaded");
-        isAppOdealLoaded++;
+        appodealLoadedCount++;
     }
     public void onNonSkippableVideoFailedToLoad()
     {
@@ -342,7 +342,7 @@ public class CommercialController : Singleton<CommercialController>, AppodealAds
     /// Counts load events from all three ad types, and each show attempt takes one off. The clamp
     /// keeps it within 0..100, so extra loads cannot push it past 100.
     /// </summary>
-    int isAppOdealLoaded = 0;
+    int appodealLoadedCount = 0;
     bool ShowRewardVideoAppOdeal(RewardReturn rewardReturn = null)
     {
         bool returned = false;
@@ -355,19 +355,19 @@ public class CommercialController : Singleton<CommercialController>, AppodealAds
         // while the load counter is above zero.
         if (AppodealAds.Unity.Api.Appodeal.isLoaded(AppodealAds.Unity.Api.Appodeal.REWARDED_VIDEO))
         {
-            isAppOdealLoaded = Mathf.Clamp(isAppOdealLoaded - 1, 0, 100);
+            appodealLoadedCount = Mathf.Clamp(appodealLoadedCount - 1, 0, 100);
             _rewardReturn = rewardReturn;
             returned = AppodealAds.Unity.Api.Appodeal.show(AppodealAds.Unity.Api.Appodeal.REWARDED_VIDEO);
         }
         else if (AppodealAds.Unity.Api.Appodeal.isLoaded(AppodealAds.Unity.Api.Appodeal.NON_SKIPPABLE_VIDEO))
         {
-            isAppOdealLoaded = Mathf.Clamp(isAppOdealLoaded - 1, 0, 100);
+            appodealLoadedCount = Mathf.Clamp(appodealLoadedCount - 1, 0, 100);
             _rewardReturn = rewardReturn;
             returned = AppodealAds.Unity.Api.Appodeal.show(AppodealAds.Unity.Api.Appodeal.NON_SKIPPABLE_VIDEO);
         }
         else if (AppodealAds.Unity.Api.Appodeal.isLoaded(AppodealAds.Unity.Api.Appodeal.INTERSTITIAL))
         {
-            isAppOdealLoaded = Mathf.Clamp(isAppOdealLoaded - 1, 0, 100);
+            appodealLoadedCount = Mathf.Clamp(appodealLoadedCount - 1, 0, 100);
             _rewardReturn = rewardReturn;
             returned = AppodealAds.Unity.Api.Appodeal.show(AppodealAds.Unity.Api.Appodeal.INTERSTITIAL);
             if (returned)
@@ -375,9 +375,9 @@ public class CommercialController : Singleton<CommercialController>, AppodealAds
                 appodealInterstCount++;
             }
         }
-        else if (isAppOdealLoaded > 0)
+        else if (appodealLoadedCount > 0)
         {
-            isAppOdealLoaded = Mathf.Clamp(isAppOdealLoaded - 1, 0, 100);
+            appodealLoadedCount = Mathf.Clamp(appodealLoadedCount - 1, 0, 100);
             _rewardReturn = rewardReturn;
             returned = AppodealAds.Unity.Api.Appodeal.show(AppodealAds.Unity.Api.Appodeal.INTERSTITIAL | AppodealAds.Unity.Api.Appodeal.NON_SKIPPABLE_VIDEO);
         }
