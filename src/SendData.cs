@@ -133,7 +133,7 @@ public class SendData : MonoBehaviour
 		Destroy(rt);
 
 		// Add watermark 
-		Texture2D watermarkTexture = (Texture2D)Instantiate(watermark);
+		Texture2D watermarkTexture = Instantiate(watermark);
 		// Watermark is scaled to fit the screen, then shrunk by 3.5 in landscape or 2.75 in
 		// portrait; for a 1080x1920 screen and 512x256 watermark, scale is 2.11 and the result
 		// 392x196.
