@@ -139,17 +139,17 @@ public class SendData : MonoBehaviour
 		// 392x196.
 		if (Screen.width > Screen.height)
 		{
-			float scale2 = Mathf.Min(((float)Screen.width) / watermarkTexture.width, ((float)Screen.height) / watermarkTexture.height);
-			TextureScale.Bilinear(watermarkTexture, (int)(watermarkTexture.width * scale2 / 3.5f), (int)(watermarkTexture.height * scale2 / 3.5f));
+			float scale = Mathf.Min(((float)Screen.width) / watermarkTexture.width, ((float)Screen.height) / watermarkTexture.height);
+			TextureScale.Bilinear(watermarkTexture, (int)(watermarkTexture.width * scale / 3.5f), (int)(watermarkTexture.height * scale / 3.5f));
 		}
 		else
 		{
-			float scale2 = Mathf.Min(((float)Screen.width) / watermarkTexture.width, ((float)Screen.height) / watermarkTexture.height);
-			TextureScale.Bilinear(watermarkTexture, (int)(watermarkTexture.width * scale2 / 2.75f), (int)(watermarkTexture.height * scale2 / 2.75f));
+			float scale = Mathf.Min(((float)Screen.width) / watermarkTexture.width, ((float)Screen.height) / watermarkTexture.height);
+			TextureScale.Bilinear(watermarkTexture, (int)(watermarkTexture.width * scale / 2.75f), (int)(watermarkTexture.height * scale / 2.75f));
 		}
 		// Placed right of centre and just above the vertical middle, clamped so its far edge stays
 		// inside the screenshot.
-		Vector2 dis = new Vector2(Mathf.Min((screenshotTexture.width / 2f) + 55, screenshotTexture.width - watermarkTexture.width), Mathf.Min((1.1f) * screenshotTexture.height / 2 + watermarkTexture.height, screenshotTexture.height - watermarkTexture.height));
+		Vector2 watermarkPos = new Vector2(Mathf.Min((screenshotTexture.width / 2f) + 55, screenshotTexture.width - watermarkTexture.width), Mathf.Min((1.1f) * screenshotTexture.height / 2 + watermarkTexture.height, screenshotTexture.height - watermarkTexture.height));
 		// The watermark is blended in only when the game is in the lost state.
 		if (gameController.gameState == GameController.GameState.GAME_DIE)
 		{
@@ -157,17 +157,17 @@ public class SendData : MonoBehaviour
 			{
 				for (int y = 0; y < watermarkTexture.height; y++)
 				{
-					Color bgColor = watermarkTexture.GetPixel(x, y);
-					Color wtrColor = screenshotTexture.GetPixel(x + (int)dis.x, y + (int)dis.y);
-					if (bgColor.a != 0)
+					Color markColor = watermarkTexture.GetPixel(x, y);
+					Color screenColor = screenshotTexture.GetPixel(x + (int)watermarkPos.x, y + (int)watermarkPos.y);
+					if (markColor.a != 0)
 					{
 						// Alpha is cut to 85% and blended by hand over the screenshot pixel; fully
 						// transparent watermark pixels leave the screenshot untouched.
-						bgColor.a *= 0.85f;
-						bgColor.r = (bgColor.r * (bgColor.a)) + (wtrColor.r * (1f - bgColor.a));
-						bgColor.g = (bgColor.g * (bgColor.a)) + (wtrColor.g * (1f - bgColor.a));
-						bgColor.b = (bgColor.b * (bgColor.a)) + (wtrColor.b * (1f - bgColor.a));
-						screenshotTexture.SetPixel(x + (int)dis.x, y + (int)dis.y, bgColor);
+						markColor.a *= 0.85f;
+						markColor.r = (markColor.r * (markColor.a)) + (screenColor.r * (1f - markColor.a));
+						markColor.g = (markColor.g * (markColor.a)) + (screenColor.g * (1f - markColor.a));
+						markColor.b = (markColor.b * (markColor.a)) + (screenColor.b * (1f - markColor.a));
+						screenshotTexture.SetPixel(x + (int)watermarkPos.x, y + (int)watermarkPos.y, markColor);
 					}
 				}
 			}
