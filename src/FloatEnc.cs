@@ -53,14 +53,14 @@ public class FloatEnc
 		{
 			str = SPlayerPrefs.GetString(str);
 			string[] array = str.Split(';');
-			float num = float.Parse(array[1]);
-			int value = int.Parse(array[2]);
-			float num2 = float.Parse(array[3]);
-			float num3 = float.Parse(array[4]);
-			floatEnc.value = new Pvalue<float>(num);
-			floatEnc.antiValue = value;
-			floatEnc.shifter = num2;
-			floatEnc.mask = num3;
+			float _value = float.Parse(array[1]);
+			int _antiValue = int.Parse(array[2]);
+			float _shifter = float.Parse(array[3]);
+			float _mask = float.Parse(array[4]);
+			floatEnc.value = new Pvalue<float>(_value);
+			floatEnc.antiValue = _antiValue;
+			floatEnc.shifter = _shifter;
+			floatEnc.mask = _mask;
 			if (!floatEnc.CheckAntiValue())
 			{
 				floatEnc = defaultValue;
