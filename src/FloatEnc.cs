@@ -112,14 +112,14 @@ public class FloatEnc
 
 	public float AddValue(float v)
 	{
-		float num = decode(value);
-		float num2 = num + v;
-		if (growTreshold != -1f && num2 - num > growTreshold)
+		float current = decode(value);
+		float sum = current + v;
+		if (growTreshold != -1f && sum - current > growTreshold)
 		{
-			num2 = 0f;
+			sum = 0f;
 			Debug.LogError("variable was infected");
 		}
-		insurance(num2);
+		insurance(sum);
 		return GetValue();
 	}
 
@@ -165,13 +165,13 @@ public class FloatEnc
 	public static FloatEnc operator +(FloatEnc v, FloatEnc v2)
 	{
 		float value = v.GetValue();
-		float num = value + v2.GetValue();
-		if (v.growTreshold != -1f && num - value > v.growTreshold)
+		float sum = value + v2.GetValue();
+		if (v.growTreshold != -1f && sum - value > v.growTreshold)
 		{
-			num = 0f;
+			sum = 0f;
 			Debug.LogError("variable was infected");
 		}
-		FloatEnc result = new FloatEnc(num, -1f);
+		FloatEnc result = new FloatEnc(sum, -1f);
 		return result;
 	}
 

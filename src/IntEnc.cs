@@ -112,15 +112,15 @@ public class IntEnc
 
 	public int AddValue(int v)
 	{
-		int num = decode(value);
-		int num2 = num + v;
+		int current = decode(value);
+		int sum = current + v;
 		// The limit looks only at the rise from this one call, so a negative v never triggers it.
-		if (growTreshold != -1 && num2 - num > growTreshold)
+		if (growTreshold != -1 && sum - current > growTreshold)
 		{
-			num2 = 0;
+			sum = 0;
 			Debug.LogError("variable was infected");
 		}
-		insurance(num2);
+		insurance(sum);
 		return GetValue();
 	}
 
@@ -165,14 +165,14 @@ public class IntEnc
 	public static IntEnc operator +(IntEnc v, IntEnc v2)
 	{
 		int value = v.GetValue();
-		int num = value + v2.GetValue();
-		if (v.growTreshold != -1 && num - value > v.growTreshold)
+		int sum = value + v2.GetValue();
+		if (v.growTreshold != -1 && sum - value > v.growTreshold)
 		{
-			num = 0;
+			sum = 0;
 			Debug.LogError("variable was infected");
 		}
 		// The sum gets no growth limit of its own, even when v had one.
-		IntEnc result = new IntEnc(num, -1);
+		IntEnc result = new IntEnc(sum, -1);
 		return result;
 	}
 
