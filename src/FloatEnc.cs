@@ -180,8 +180,8 @@ public class FloatEnc
 	/// </summary>
 	public static FloatEnc operator ++(FloatEnc v)
 	{
-		float num = v.decode(v.value) + 1f;
-		v.insurance(num);
+		float newValue = v.decode(v.value) + 1f;
+		v.insurance(newValue);
 		return v;
 	}
 
@@ -194,8 +194,8 @@ public class FloatEnc
 
 	public static FloatEnc operator --(FloatEnc v)
 	{
-		float num = v.decode(v.value) - 1f;
-		v.insurance(num);
+		float newValue = v.decode(v.value) - 1f;
+		v.insurance(newValue);
 		return v;
 	}
 }

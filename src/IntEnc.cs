@@ -181,8 +181,8 @@ public class IntEnc
 	/// </summary>
 	public static IntEnc operator ++(IntEnc v)
 	{
-		int num = v.decode(v.value) + 1;
-		v.insurance(num);
+		int newValue = v.decode(v.value) + 1;
+		v.insurance(newValue);
 		return v;
 	}
 
@@ -195,8 +195,8 @@ public class IntEnc
 
 	public static IntEnc operator --(IntEnc v)
 	{
-		int num = v.decode(v.value) - 1;
-		v.insurance(num);
+		int newValue = v.decode(v.value) - 1;
+		v.insurance(newValue);
 		return v;
 	}
 
