@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Fires a fan of coloured rays 11 units apart and adds matching particles, then shrinks the rays
+/// Fires a fan of coloured rays 11 degrees apart and adds matching particles, then shrinks the rays
 /// and hands itself back to the pool.
 /// </summary>
 public class EndCoalScript : MonoBehaviour {
@@ -29,14 +29,14 @@ public class EndCoalScript : MonoBehaviour {
 	
     public void Shoot(){
         life = 0;
-        int rayColPart = 0;
-        float curX = -11;
+        int rayDelay = 0;
+        float rayAngle = -11;
     	foreach(Ray ray in downRays){
 
-            // Each ray gets a random colour offset of 0 to 4 on top of rayColPart.
-            ray.Shoot(rayColors, rayColPart + Random.Range(0, 5), curX);
+            // Each ray gets a random start delay of 0 to 4 on top of rayDelay.
+            ray.Shoot(rayColors, rayDelay + Random.Range(0, 5), rayAngle);
             lvlScript.AddParticleWithColor(transform.position, ray.tmpColor, 0, 5f);
-            curX += 11;
+            rayAngle += 11;
         }
         isShooting = true;
     }
