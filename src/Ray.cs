@@ -17,8 +17,7 @@ public class Ray : MonoBehaviour {
 	{
 		// Random.Range with int arguments excludes the upper bound, so any index of startcolors
 		// can be picked; an empty array would fail here.
-		Color color = startcolors [Random.Range (0, startcolors.Length)];
-		tmpColor = color;
+		tmpColor = startcolors [Random.Range (0, startcolors.Length)];
 		shootParticle = true;
 		maxLife = Random.Range (20f, 40f);
 		startAtTick = delay;
@@ -31,11 +30,11 @@ public class Ray : MonoBehaviour {
 		// rotation.
 		tmpQuterion.eulerAngles = new Vector3 (0, 0, angle + Random.Range (-4f, 4f));
 		Transform t = transform;
-		Vector3 v = t.parent.position;
+		Vector3 parentPos = t.parent.position;
 		t.rotation = tmpQuterion;
 		// Spawns at the parent's position with up to 17 units of horizontal jitter, so a parent is
 		// required.
-		t.position = new Vector3 (v.x + Random.Range (-17f, 17f), v.y, v.z);
+		t.position = new Vector3 (parentPos.x + Random.Range (-17f, 17f), parentPos.y, parentPos.z);
 		t.localScale = tmpScale;
 	}
 }
