@@ -36,7 +36,7 @@ public class RayFollower : MonoBehaviour {
 		Vector3 startPos = this.transform.position;
 		for(int i = 0; i < rays.Length; i++)
 		{
-			rays[i] = ((GameObject)(Instantiate(rayPrefab))).GetComponent<RayPart>();
+			rays[i] = Instantiate(rayPrefab).GetComponent<RayPart>();
 			rays[i].transform.position = startPos;
 			rays[i].transform.SetParent(gameObject.transform);
 		}
@@ -58,11 +58,11 @@ public class RayFollower : MonoBehaviour {
 		}
 	}
 	 
-	void SpawnRay(RayPart ray, float angle, bool firstSpawn)
+	void SpawnRay(RayPart ray, float angle, bool withDelay)
 	{
 		ray.angle = angle;
 		ray.scale = 1.0f;
-		ray.rayDelay = firstSpawn ? Random.Range(0, rayDelayRnd) : 0;
+		ray.rayDelay = withDelay ? Random.Range(0, rayDelayRnd) : 0;
 		ray.raySpeedMul = Random.Range(1.3f, 1.5f);
 		ray.GetComponent<Renderer>().material.color = color;
 		ray.rayLife = 0.0f;
