@@ -94,23 +94,23 @@ public class TapCircle : TapInterface
 			AudioSource[] audios = lvlScript.ballCracksSource;
 			float delayDispersion = 0;
 			float initDelay = delayCornPopSFX;
-			int rndTimeRemaining = cornsScores;
+			int soundCount = cornsScores;
 			// 1 sound under 8 points, 2 for 8 to 10, 3 (spaced tighter) from 11, then capped by
 			// available sources and maxBlastSource.
-			if (rndTimeRemaining < 8) rndTimeRemaining = 1;
-			else if (rndTimeRemaining >= 8 && rndTimeRemaining <= 10) rndTimeRemaining = 2;
-			else if (rndTimeRemaining >= 11)
+			if (soundCount < 8) soundCount = 1;
+			else if (soundCount >= 8 && soundCount <= 10) soundCount = 2;
+			else if (soundCount >= 11)
 			{
-				rndTimeRemaining = 3;
+				soundCount = 3;
 				initDelay *= 0.7f;
 			}
-			rndTimeRemaining = Mathf.Min(rndTimeRemaining, audios.Length);
-			rndTimeRemaining = Mathf.Min(rndTimeRemaining, maxBlastSource);
-			for (int i = 0; i < rndTimeRemaining; i++)
+			soundCount = Mathf.Min(soundCount, audios.Length);
+			soundCount = Mathf.Min(soundCount, maxBlastSource);
+			for (int i = 0; i < soundCount; i++)
 			{
-				AudioSource corn = audios[Random.Range(0, audios.Length)];
-				corn.pitch = Random.Range(0.85f, 1.15f);
-				corn.PlayDelayed(delayDispersion);
+				AudioSource crackSource = audios[Random.Range(0, audios.Length)];
+				crackSource.pitch = Random.Range(0.85f, 1.15f);
+				crackSource.PlayDelayed(delayDispersion);
 				delayDispersion = delayDispersion + initDelay + Random.Range(0, 0.02f);
 			}
 		}
@@ -139,7 +139,7 @@ public class TapCircle : TapInterface
 					// At max combo each further full tap advances through Awesomes, growing the
 					// text; at the last entry a random phrase is picked, avoiding an immediate
 					// repeat.
-					int fDelta = (int)(30 * (awesomeMode + 1) / Awesomes.Length);
+					int fDelta = 30 * (awesomeMode + 1) / Awesomes.Length;
 					awesomeMode = Mathf.Clamp(awesomeMode += 1, 0, Awesomes.Length - 1);
 					if (awesomeMode >= Awesomes.Length - 1)
 					{
