@@ -33,10 +33,10 @@ public class WhiteScreenFadeInOut : MonoBehaviour
 		timeDuration = 0f;
 		whiteScreen = _whiteScreen;
 		timeDuration = 0f;
-		Color color2 = GetComponent<Renderer>().material.color = color;
-		color2.a = 0f;
-		GetComponent<Renderer>().material.color = color2;
-		whiteScreen.GetComponent<Renderer>().material.color = color2;
+		Color hiddenColor = GetComponent<Renderer>().material.color = color;
+		hiddenColor.a = 0f;
+		GetComponent<Renderer>().material.color = hiddenColor;
+		whiteScreen.GetComponent<Renderer>().material.color = hiddenColor;
 	}
 
 	public void SetFadeIn()
@@ -88,14 +88,14 @@ public class WhiteScreenFadeInOut : MonoBehaviour
 				GetComponent<Renderer>().material.color = color;
 				return;
 			}
-			Color color2 = whiteScreen.GetComponent<Renderer>().material.color;
+			Color fadeColor = whiteScreen.GetComponent<Renderer>().material.color;
 			// Eases 20% toward transparent each frame, so the speed depends on frame rate.
-			color2.a = Mathf.Lerp(color2.a, 0f, 0.2f);
-			whiteScreen.GetComponent<Renderer>().material.color = color2;
+			fadeColor.a = Mathf.Lerp(fadeColor.a, 0f, 0.2f);
+			whiteScreen.GetComponent<Renderer>().material.color = fadeColor;
 			timeDuration += Time.deltaTime;
-			color2 = GetComponent<Renderer>().material.color;
-			color2.a = 1f - timeDuration / fadeOut;
-			GetComponent<Renderer>().material.color = color2;
+			fadeColor = GetComponent<Renderer>().material.color;
+			fadeColor.a = 1f - timeDuration / fadeOut;
+			GetComponent<Renderer>().material.color = fadeColor;
 		}
 	}
 }
