@@ -5,14 +5,14 @@ public class BackReScale : MonoBehaviour {
     protected Vector3 tmpScale = new Vector3();
 
     virtual protected void updateScale() {
-        Vector3 __t = Camera.main.transform.position;
+        Vector3 cameraPos = Camera.main.transform.position;
         Camera.main.transform.position = Vector3.zero;
         // The camera goes to the origin for this step and is put back afterwards; the scale is the
         // screen size in units divided by the sprite's size at scale 1.
-        Vector2 v2 = 2f * ControllingCameraAspectScript.screenSizeInUnits;
-        tmpScale.Set(v2.x / default_size.x, v2.y / default_size.y, 1);
+        Vector2 screenSize = 2f * ControllingCameraAspectScript.screenSizeInUnits;
+        tmpScale.Set(screenSize.x / default_size.x, screenSize.y / default_size.y, 1);
         transform.localScale = tmpScale;
-        Camera.main.transform.position = __t;
+        Camera.main.transform.position = cameraPos;
     }
     
     void Start()

@@ -45,12 +45,12 @@ public class ControllingCameraAspectScript : MonoBehaviour
     {
         // The camera is moved to the origin temporarily so the screen corner maps to half-extents
         // independent of camera position.
-        Vector3 tmp = Camera.main.transform.position;
+        Vector3 cameraPos = Camera.main.transform.position;
         Camera.main.transform.position = Vector3.zero;
 
         screenSizeInUnits = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, Screen.height));
 
-        realAspect = (float)Screen.width / (float)Screen.height;
+        realAspect = (float)Screen.width / Screen.height;
 
         isAspectChange = realAspect != prevAspect;
         prevAspect = realAspect;
@@ -67,7 +67,7 @@ public class ControllingCameraAspectScript : MonoBehaviour
         // gives 221*(-0.2)/0.25 = -176.8.
         GameMenu.fixUp = cameraMaxShift * (zoominFactor - 1.0f) / 0.25f;
 
-        Camera.main.transform.position = tmp;
+        Camera.main.transform.position = cameraPos;
     }
 
     // Update is called once per frame
