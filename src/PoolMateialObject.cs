@@ -24,12 +24,11 @@ public class PoolMateialObject : MonoBehaviour
     {
         if(pool.Count > 0)
         {
-            Material slc = pool[0];
+            Material pooled = pool[0];
             pool.RemoveAt(0);
-            return slc;
+            return pooled;
         }
-        Material c = Material.Instantiate(prefab);
-        return c;
+        return Material.Instantiate(prefab);
     }
 
     public void AddToPool(Material obj) {

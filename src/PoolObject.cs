@@ -27,23 +27,23 @@ public class PoolObject : MonoBehaviour
     {
         if(pool.Count > 0)
         {
-            GameObject slc = pool[0];
+            GameObject pooled = pool[0];
             pool.RemoveAt(0);
-            FixBeforeGet(slc, pos, quaterion);
-            PrefabRef prefabRef = slc.GetComponent<PrefabRef>();
+            FixBeforeGet(pooled, pos, quaterion);
+            PrefabRef prefabRef = pooled.GetComponent<PrefabRef>();
             if(prefabRef != null)
             {
                 prefabRef.prefab = prefab;
             }
-            return slc;
+            return pooled;
         }
-        GameObject c = GameObject.Instantiate(prefab, pos, quaterion) as GameObject;
-        PrefabRef prefabRef2 = c.GetComponent<PrefabRef>();
+        GameObject created = GameObject.Instantiate(prefab, pos, quaterion);
+        PrefabRef prefabRef2 = created.GetComponent<PrefabRef>();
         if (prefabRef2 != null)
         {
             prefabRef2.prefab = prefab;
         }
-        return c;
+        return created;
     }
     /// <summary>
     /// Never creates an object and returns null when the pool is empty.
@@ -52,15 +52,15 @@ public class PoolObject : MonoBehaviour
     {
         if (pool.Count > 0)
         {
-            GameObject slc = pool[0];
+            GameObject pooled = pool[0];
             pool.RemoveAt(0);
-            FixBeforeGet(slc, pos, quaterion);
-            PrefabRef prefabRef = slc.GetComponent<PrefabRef>();
+            FixBeforeGet(pooled, pos, quaterion);
+            PrefabRef prefabRef = pooled.GetComponent<PrefabRef>();
             if (prefabRef != null)
             {
                 prefabRef.prefab = prefab;
             }
-            return slc;
+            return pooled;
         }
         return null;
     }
