@@ -43,19 +43,19 @@ public class StaticBackGround : MonoBehaviour {
 
             rightEndQuad.transform.localScale = newScale;
 
-            Vector3 newPos1 = leftEndQuad.transform.position;
+            Vector3 newLeftPos = leftEndQuad.transform.position;
 
-            newPos1.x = -(screenSizeInUnits.x + startQuad) / 2.0f;
+            newLeftPos.x = -(screenSizeInUnits.x + startQuad) / 2.0f;
 
-            leftEndQuad.transform.position = newPos1;
+            leftEndQuad.transform.position = newLeftPos;
 
-            Vector3 newScale1 = leftEndQuad.transform.localScale;
+            Vector3 newLeftScale = leftEndQuad.transform.localScale;
 
-            newScale1.x = screenSizeInUnits.x - startQuad;
+            newLeftScale.x = screenSizeInUnits.x - startQuad;
 
-            if (newScale1.x < 0) newScale1.x = 0;
+            if (newLeftScale.x < 0) newLeftScale.x = 0;
 
-            leftEndQuad.transform.localScale = newScale1;
+            leftEndQuad.transform.localScale = newLeftScale;
         }
     }
 
