@@ -39,12 +39,12 @@ public class Particle : MonoBehaviour
 
 	public static bool isBorderExist = false;
 
-	public void Shoot (ref Vector3 l, ref Vector2 startForce, ref Color startColor, Material in_material)
+	public void Shoot (ref Vector3 origin, ref Vector2 startForce, ref Color startColor, Material in_material)
 	{
-		Shoot (ref l, ref startForce, ref startColor, startScaleDefault, in_material);
+		Shoot (ref origin, ref startForce, ref startColor, startScaleDefault, in_material);
 	}
 
-	public void Shoot (ref Vector3 l, ref Vector2 startForce, ref Color color, float startScale, Material in_material, bool isRandomShift = true)
+	public void Shoot (ref Vector3 origin, ref Vector2 startForce, ref Color color, float startScale, Material in_material, bool isRandomShift = true)
 	{
 		
 		// for particle system
@@ -53,10 +53,10 @@ public class Particle : MonoBehaviour
 			UnityEngine.Random.Range (startVelocityYRange.x, startVelocityYRange.y));
 
 		if (isRandomShift) {
-			tmpPosition.Set (l.x + UnityEngine.Random.Range (-startRndRange, startRndRange), 
-				l.y + UnityEngine.Random.Range (-startRndRange, startRndRange), -1800);
+			tmpPosition.Set (origin.x + UnityEngine.Random.Range (-startRndRange, startRndRange), 
+				origin.y + UnityEngine.Random.Range (-startRndRange, startRndRange), -1800);
 		} else {
-			tmpPosition.Set (l.x, l.y, -1800);
+			tmpPosition.Set (origin.x, origin.y, -1800);
 		}
 
 		// Life counts in physics steps: 40 steps, or 8 when reshot at speed 5.
@@ -85,9 +85,9 @@ public class Particle : MonoBehaviour
 		rotationVelocity.Set (Random.Range (-15f, 15f), Random.Range (-15f, 15f), Random.Range (-15f, 15f));
 	}
 
-	public void ReShoot (ref Vector3 l, ref Vector2 startForce, ref Color color, float startScale, bool isRndShift, Material in_material)
+	public void ReShoot (ref Vector3 origin, ref Vector2 startForce, ref Color color, float startScale, bool isRndShift, Material in_material)
 	{
-		Shoot (ref l, ref startForce, ref color, startScale, in_material, isRndShift);
+		Shoot (ref origin, ref startForce, ref color, startScale, in_material, isRndShift);
 		isReShoot = true;
 	}
 
