@@ -173,9 +173,9 @@ public class Lighting : MonoBehaviour
 			for (int i = 1; i < objToShock.Count; i++) {
 				Vector3 curr = objToShock [i].GetTmpPosition ();
 				if (curr.x > shockPos.x && segmentList.Count < lightPoint.Length) {
-					float v = curr.x - prev.x;
-					if (v > xThreshold) {
-						segmentList.Add (new Segment (prev, curr, v));
+					float gap = curr.x - prev.x;
+					if (gap > xThreshold) {
+						segmentList.Add (new Segment (prev, curr, gap));
 						prev = curr;
 					}
 				} 
