@@ -45,7 +45,7 @@ public class TapController : MonoBehaviour
 			taps[tapID] = new TapInterface[usedTaps.Length];
 			for (int j = 0; j < usedTaps.Length; j++)
 			{
-				taps[tapID][j] = (Instantiate(tapPrefab) as GameObject).GetComponent<TapInterface>();
+				taps[tapID][j] = Instantiate(tapPrefab).GetComponent<TapInterface>();
 				taps[tapID][j].tapID = tapID;
 				taps[tapID][j].gameObject.SetActive(false);
 			}
