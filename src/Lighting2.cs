@@ -77,13 +77,12 @@ public class Lighting2 : MonoBehaviour
 	public void InitLightMesh ()
 	{
 		if (linesPool == null) {
-			Transform todel = transform;
 			linesPool = new LineRenderer[linePoolSize];
 			for (int i = 0; i < linePoolSize; i++) {
 				GameObject o = Instantiate (linePrefab);
 				// Lines go under this object's parent rather than this object, so they do not
 				// follow its transform.
-				o.transform.SetParent (todel.parent);
+				o.transform.SetParent (transform.parent);
 				linesPool [i] = o.GetComponent<LineRenderer> ();
 				linesPool [i].SetWidth (lineH, lineH);
 			}
