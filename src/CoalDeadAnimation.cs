@@ -280,7 +280,7 @@ public class CoalDeadAnimation : MonoBehaviour {
 				part.endScale=0.3f *EndPartsScale;
        			part.acceleration=Random.Range(0.58f*CoalDeadParts.defAcceleration, 0.63f*CoalDeadParts.defAcceleration);
        			part.transform.localScale=3*Vector3.one;
-      			part.accelCooldown=Random.Range(0.4f*CoalDeadParts.defdefAccelCooldown, 0.6f*CoalDeadParts.defdefAccelCooldown);
+      			part.accelCooldown=Random.Range(0.4f*CoalDeadParts.defAccelCooldown, 0.6f*CoalDeadParts.defAccelCooldown);
     		}
 		}
 		isCoalsDeadParticles=true;

@@ -5,11 +5,11 @@ using UnityEngine;
 /// </summary>
 public class CoalDeadParts : MonoBehaviour {
 
-	public static float defdefAccelCooldown = 150;
+	public static float defAccelCooldown = 150;
 	public static float defAcceleration = 45;
 	public Vector3 direction;
 	public float acceleration = defAcceleration;
-	public float accelCooldown = defdefAccelCooldown;
+	public float accelCooldown = defAccelCooldown;
 	float accelerationSmall=1;
 	Vector3 rotAcel;
 	Vector3 rotAcelDefault;
