@@ -99,7 +99,7 @@ namespace Game.Tests
 
         // A pooled tap that stands where its finger is, and a star that tells whether it was a bomb.
         class Tap : TapInterface { public override void SetScale(UnityEngine.Vector3 pos) => transform.position = pos; }
-        class Blast : StarMyPhysic { public bool bomb; public override bool MoveShootStar(LvlScript lvlScript, bool param1 = false) => bomb; }
+        class Blast : StarMyPhysic { public bool bomb; public override bool MoveShootStar(LvlScript lvlScript, bool byBlast = false) => bomb; }
 
         [Fact]
         public void ANewFingerTakesATapThatNoHeldFingerUses()
